@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Threading.Tasks;
+using Acr.UserDialogs;
+using ZensaLin.Controllers;
+using ZensaLin.Helpers;
+using ZensaLin.Models;
+using Telerik.XamarinForms.Input;
+using Xamarin.Forms;
+
+namespace ZensaLin.Trainer
+{
+    /// <summary>
+    /// Calendar of PT sessions; tapping a day opens that day's list of sessions.
+    /// </summary>
+    class PtSchedulePage : ContentPage
+    {
+        /// <summary>
+        /// Blocks day taps until the appointments have loaded.
+        /// </summary>
+        private bool _allowDayClick = false;
+        public static RadCalendar Calendar2;
+        public static List<Appointment> LstApointments = new List<Appointment>();
+
+        public PtSchedulePage()
+        {
+            var dt = DateTime.Now;
+
+            // MinDate is the first day of the current month, so earlier months cannot be picked.
+            Calendar2 = new CustomCalendar { MinDate = new DateTime(dt.Year, dt.Month, 1), HeightRequest = StyleResource.CalenderHightRequest, SelectedDate = null, GridLinesColor = StyleResource.CalenderGridLines, GridLinesWidth = 1, GridLinesDisplayMode = DisplayMode.Inline };
+
+            Calendar2.SelectionChanged += async (s, e) =>
+            {
+
+
+                try
+                {
+
+                    if (_allowDayClick == true)
+                    {
+
+
+                        if (e.NewValue is DateTime)
+                        {
+
+
+                            DateTime selectedDate = (DateTime)e.NewValue;
+
+
+                            var culture = new CultureInfo("en-US");
+
+                            // The inner call builds a text such as "05/03/2024", which is then
+                            // used as the format pattern for the outer ToString.
+                            var dateStr = selectedDate.Date.ToString(selectedDate.ToString("dd/MM/yyyy"), culture);
+                            var pgClsDet = new PtListPage(dateStr ?? "");
+
+                            await Navigation.PushAsync(pgClsDet);
+                            // Clears the selection so tapping the same day again raises
+                            // SelectionChanged once more.
+                            Calendar2.SelectedDate = null;
+
+                        }
+
+
+                    }
+                }
+                catch (Exception ex)
+                {
+
+
+                }
+
+                // Runs even when the tap was ignored or failed, so no day stays selected.
+                Calendar2.SelectedDate = null;
+            };
+
+
+
+            FillCalendar();
+
+
+
+
+
+            // On the "Hi" message, shows a one-second loader; disposing it through using hides it.
+            MessagingCenter.Subscribe<PtSchedulePage>(this, "Hi", (sender) =>
+            {
+
+
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    using (UserDialogs.Instance.Loading("Getting Ready...", null, null, true, null))
+                        await Task.Delay(TimeSpan.FromSeconds(1));
+
+                });
+
+
+            });
+
+
+
+            Title = "PT Schedule";
+            BackgroundColor = StyleResource.LayoutBackColor;
+            Content = new StackLayout
+            {
+                BackgroundColor = StyleResource.LayoutBackColor,
+                Padding = new Thickness(10, 10, 10, 10),
+                VerticalOptions = LayoutOptions.StartAndExpand,
+                Children = { Calendar2 }
+            };
+
+
+        }
+
+
+
+
+
+        void FillCalendar()
+        {
+
+            try
+            {
+                
+
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    UserDialogs.Instance.ShowLoading("Getting Ready...", MaskType.Black);
+                });
+
+
+
+                Task.Run(async () =>
+                {
+                    LstApointments = await DataController.GetPtEvents();
+                    // Set here and again on the UI thread, so taps may be accepted just before
+                    // AppointmentsSource is assigned.
+                    _allowDayClick = true;
+
+                }).ContinueWith((result) =>
+                {
+
+
+
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+
+                        Calendar2.AppointmentsSource = LstApointments;
+
+
+
+                        _allowDayClick = true;
+                        UserDialogs.Instance.HideLoading();
+
+
+
+                    });
+
+
+                });
+
+
+
+            }
+            catch (Exception)
+            {
+            }
+
+
+
+        }
+
+
+    }
+}
