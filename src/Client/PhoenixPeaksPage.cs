@@ -28,7 +28,7 @@ namespace ZensaLin.Client
 
             var bookButton = new MainGalnetecButton("Book Now", true);
 
-            var cancelBtn = new MainGalnetecButton("Cancel", true);
+            var cancelBtn = new MainGalnetecButton("Cancel", true) { IsVisible = false };
 
             var usetLogintype = App.MobUser.Role;
 

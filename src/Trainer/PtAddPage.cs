@@ -218,7 +218,7 @@ namespace ZensaLin.Trainer
                 Padding = new Thickness(10, 10, 10, 25),
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                Children = { layout, buttonLayout, _searchBar, ClientTitleLabel, _clientList, TrainerTitleLabel, _trainerList, _noResTrainer, _sbmtBtn }
+                Children = { layout, buttonLayout, _searchBar, ClientTitleLabel, _clientList, _noRes, TrainerTitleLabel, _trainerList, _noResTrainer, _sbmtBtn }
             };
             Content = innerLayout;
         }
@@ -491,8 +491,6 @@ namespace ZensaLin.Trainer
                     _clientList.IsVisible = true;
                     _noRes.IsVisible = false;
 
-                    // With no matches the list is hidden, but _noRes is not in the page layout, so
-                    // nothing is shown in its place.
                     if (_filterdLstClient.Count == 0)
                     {
                         _clientList.IsVisible = false;

@@ -115,15 +115,13 @@ namespace ZensaLin.Trainer
                 Children = { _lstClassView }
             };
 
-            // Only btnAddPt is placed in the layout, so btnAddFa never appears even for roles that
-            // make it visible.
             var stackBtn = new StackLayout
             {
                 Spacing = 0,
                 Orientation = StackOrientation.Vertical,
                 HorizontalOptions = LayoutOptions.Center,
                 Padding = new Thickness(2, 2, 2, 2),
-                Children = {btnAddPt },
+                Children = {btnAddPt, btnAddFa },
                 BackgroundColor = StyleResource.LayoutBackColor
             };
 

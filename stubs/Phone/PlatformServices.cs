@@ -50,7 +50,7 @@ namespace Phone
 
         public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("The phone has no isolated storage.");
 
-        public void OpenUriAction(Uri uri) => Console.WriteLine("Opened " + uri);
+        public void OpenUriAction(Uri uri) => Console.WriteLine("Opened " + uri.OriginalString);
 
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {

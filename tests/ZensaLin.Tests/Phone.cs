@@ -41,6 +41,11 @@ namespace ZensaLin.Tests
         /// </summary>
         public static string Home() => Directory.CreateTempSubdirectory("zensalin").FullName;
 
+        /// <summary>
+        /// A day counted from today as the phone's date command takes it.
+        /// </summary>
+        public static string Day(int inDays) => DateTime.Today.AddDays(inDays).ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+
         public static StringBuilder Collect(Process process)
         {
             var output = new StringBuilder();
@@ -136,9 +141,9 @@ namespace ZensaLin.Tests
             return this;
         }
 
-        public Phone WaitFor(string text)
+        public Phone WaitFor(string text, int occurrence = 1)
         {
-            for (var tries = 0; !Screen.Contains(text); tries++)
+            for (var tries = 0; Screen.Split(text).Length <= occurrence; tries++)
             {
                 Assert.True(tries < 1200 && !_process.HasExited, "the phone never showed " + text + ":\n" + Screen);
                 Thread.Sleep(100);
