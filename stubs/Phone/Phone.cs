@@ -68,7 +68,12 @@ namespace Phone
                 {
                     break;
                 }
-                Console.WriteLine("> " + line);
+                // A command typed at a terminal is on the screen already; one read from a script is
+                // shown before its answer.
+                if (Console.IsInputRedirected)
+                {
+                    Console.WriteLine("> " + line);
+                }
                 try
                 {
                     Execute(line);

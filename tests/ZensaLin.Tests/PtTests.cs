@@ -80,7 +80,7 @@ namespace ZensaLin.Tests
 
             var tom = Phone.Run(server.Url, server.Home("tom", "tom1"), "tap PT SCHEDULES", "date " + Tomorrow, "tap ADD PT SESSION", "time 1 10:30", "time 2 11:30",
                 "pick 1", "tap SCHEDULE PT SESSION", "tap PT SCHEDULES", "date " + Today, "tap Conducted", "tap PT SCHEDULES", "date " + Tomorrow, "tap No Show",
-                "tap PT SCHEDULES", "date " + Tomorrow, "tap ADD PT SESSION", "time 1 15:00", "time 2 16:00", "pick 1", "tap SCHEDULE PT SESSION");
+                "answer OK", "tap ADD PT SESSION", "time 1 15:00", "time 2 16:00", "pick 1", "tap SCHEDULE PT SESSION");
             Assert.Contains("Error: Could not Complete Action", Phone.After(tom, "tap SCHEDULE PT SESSION"));
             Assert.Contains("Success: Updated", Phone.After(tom, "tap Conducted"));
             Assert.Contains("! : No remaining pt sessions for this client. please contact your administrator [OK]", Phone.After(tom, "tap No Show"));
