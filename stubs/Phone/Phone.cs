@@ -50,7 +50,6 @@ namespace Phone
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(Subscriber, Page.ActionSheetSignalName, (page, args) => OpenDialogs.Add(args));
 
             var app = createApp();
-            Application.Current = app;
             EnablePlatform();
             app.SendStart();
             Settle();
