@@ -48,7 +48,7 @@ namespace ZensaLin.Controllers
                 var requestContent = new FormUrlEncodedContent(keyValues);
                 var url = new Uri((serverUrl + listUrl));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -80,8 +80,8 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "PopulateScheduleClasses"));
 
-                // The request is waited on with .Result, and the body is read with await.
-                using (var response = HttpClientHandler.GetAsync(url).Result)
+                // Both the request and the body are awaited.
+                using (var response = await HttpClientHandler.GetAsync(url))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -123,7 +123,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "GetPtSessionsList"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -164,7 +164,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "GetListEventsPerDay"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -204,7 +204,7 @@ namespace ZensaLin.Controllers
                 var requestContent = new FormUrlEncodedContent(keyValues);
                 var url = new Uri((serverUrl + "GetListPtPerDay"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -259,7 +259,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "PerformBooking"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -299,7 +299,7 @@ namespace ZensaLin.Controllers
                 var requestContent = new FormUrlEncodedContent(keyValues);
                 var url = new Uri((serverUrl + "CancelBooking"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -340,7 +340,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "GetAvailableTrainers"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -378,7 +378,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "GetMembershipInfo"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -416,7 +416,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "GetUserMessages"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -456,7 +456,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "AuthenticateUser"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -514,7 +514,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "AddPtSessions"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -556,7 +556,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "UpdatePtSession"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -597,7 +597,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "LogOut"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -641,7 +641,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "GetAboutUs"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -680,7 +680,7 @@ namespace ZensaLin.Controllers
 
 
                 var uri = new Uri(url);
-                using (var response = HttpClientHandler.PostAsync(uri, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(uri, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -724,7 +724,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "SubmitRegistration"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -769,7 +769,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "SetPtRating"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -807,7 +807,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "GetLoyaltyPoints"));
 
-                using (var response = HttpClientHandler.PostAsync(url, requestContent).Result)
+                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
