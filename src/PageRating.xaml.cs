@@ -77,7 +77,7 @@ namespace ZensaLin
                             break;
                         default:
                             UserDialogs.Instance.HideLoading();
-                            UserDialogs.Instance.ShowSuccess("Unable to apply rating, please try again later", 2000);
+                            UserDialogs.Instance.ShowError("Unable to apply rating, please try again later", 2000);
                             break;
                     }
                     

@@ -114,7 +114,7 @@ namespace ZensaLin
                                 UserDialogs.Instance.HideLoading();
                                 // A user is let in only when IsAuthenticated is true; a faulted or
                                 // failed lookup shows the error.
-                                if (!mobUser.IsAuthenticated)
+                                if (mobUser == null || !mobUser.IsAuthenticated)
                                 {
                                     UserDialogs.Instance.ShowError("Wrong Credentials...");
                                 }

@@ -52,6 +52,12 @@ namespace ZensaLin.Client
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
+                        if (result.IsFaulted || aboutUsModel == null)
+                        {
+                            UserDialogs.Instance.HideLoading();
+                            UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                            return;
+                        }
                         GymName.Text = aboutUsModel.GymName;
                         GymName.FontAttributes = FontAttributes.Bold;
                         Description.FormattedText = aboutUsModel.Description;
@@ -308,10 +314,9 @@ namespace ZensaLin.Client
 	    {
 	        if (imageData == null)
 	            return null;
-	        // The single stream is captured and returned by the factory on every call, so after
-	        // the first read it is positioned at its end.
-	        var stream = new System.IO.MemoryStream(imageData);
-            return ImageSource.FromStream(() => stream);
+	        // The factory makes a fresh stream on every call, so a reloaded photo is read from its
+	        // start.
+            return ImageSource.FromStream(() => new System.IO.MemoryStream(imageData));
         }
     }
 }

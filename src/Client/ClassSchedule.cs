@@ -102,6 +102,12 @@ namespace ZensaLin.Client
                                      (
                                          async () =>
                                          {
+                                             if (result.IsFaulted || lstEventsDay == null)
+                                             {
+                                                 UserDialogs.Instance.HideLoading();
+                                                 UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                                                 return;
+                                             }
                                              // The day's details may come back empty even though
                                              // the calendar showed one class; then no page opens
                                              // and only the loading dialog is hidden.
@@ -171,6 +177,12 @@ namespace ZensaLin.Client
                     (
                         () =>
                         {
+                            if (result.IsFaulted || lstApointments == null)
+                            {
+                                UserDialogs.Instance.HideLoading();
+                                UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                                return;
+                            }
                             calendar.AppointmentsSource = lstApointments;
                             AllowDayClick = true;
                             UserDialogs.Instance.HideLoading();

@@ -100,7 +100,7 @@ namespace ZensaLin.Client
                     Result = false;
                 }
 
-                else if (_feedbackText.Text.Length >= 3000)
+                else if (_feedbackText.Text.Length > 3000)
                 {
                     UserDialogs.Instance.Alert("Feedback cannot exceed 3000 characters");
                     Result = false;
@@ -123,15 +123,14 @@ namespace ZensaLin.Client
                            if (await DataController.SubmitRegistration(_feedbackText.Text))
                            {
                                UserDialogs.Instance.HideLoading();
-                               // The page is closed on both success and failure, so a failed
-                               // submission loses the typed text.
+                               // The page is closed only on success; a failed submission keeps
+                               // the typed text for another try.
                                await Navigation.PopAsync();
                                UserDialogs.Instance?.ShowSuccess("Thank You", 2000);
                            }
                            else
                            {
                                UserDialogs.Instance.HideLoading();
-                               await Navigation.PopAsync();
                                UserDialogs.Instance.Alert("Unable to send feedback");
                            }
                        }

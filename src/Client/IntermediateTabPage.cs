@@ -48,6 +48,12 @@ namespace ZensaLin.Client
                     (
                         () =>
                         {
+                            if (result.IsFaulted || lstEventsDay == null)
+                            {
+                                UserDialogs.Instance.HideLoading();
+                                UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                                return;
+                            }
                             var suburb = Helpers.Helpers.GetMobUser().DefaultLocation;
                             if (lstEventsDay.Count > 0)
                             {
@@ -67,11 +73,11 @@ namespace ZensaLin.Client
 
                                 }
 
-                                // Matches a tab by its TabIndex text against the user's default
-                                // location; when none matches, page is null.
-                                var page = Children.ToList().FirstOrDefault(cd => cd.TabIndex.ToString() == suburb);
+                                // Matches a tab by its title, the location name, against the name of
+                                // the user's default location id; when none matches, the current tab stays.
+                                var page = Children.ToList().FirstOrDefault(cd => cd.Title == lstEventsDay.FirstOrDefault(p => p.IdLocation == suburb)?.Location);
                                 // current page is a property of this class (a tabbedpage) which holds the value of the current active page.
-                                CurrentPage = page;
+                                CurrentPage = page ?? CurrentPage;
 
                             }
                             UserDialogs.Instance.HideLoading();

@@ -47,6 +47,12 @@ namespace ZensaLin.Client
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
+                    if (result.IsFaulted || _membership == null)
+                    {
+                        UserDialogs.Instance.HideLoading();
+                        UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                        return;
+                    }
                     _details.Children.Add(new Label { Text = _membership.MembershipName, FontSize = 18, FontAttributes = FontAttributes.Bold, TextColor = Color.Black });
                     _details.Children.Add(DetailLabel("Start Date", _membership.StartDate));
                     _details.Children.Add(DetailLabel("End Date", _membership.EndDate));

@@ -67,6 +67,12 @@ namespace ZensaLin.Client
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
+                    if (result.IsFaulted || _messages == null)
+                    {
+                        UserDialogs.Instance.HideLoading();
+                        UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                        return;
+                    }
                     _messageList.ItemsSource = _messages;
                     _noRes.IsVisible = _messages.Count == 0;
                     _messageList.IsVisible = _messages.Count != 0;

@@ -14,7 +14,7 @@ namespace ZensaLin.Client
     public class PhoenixPeaksPage : ContentPage
     {
         private readonly int _sqlAppS;
-        static DateTime now = DateTime.Now;
+        DateTime now = DateTime.Now;
         static bool availability;
         static List<int> availablePosition;
 
@@ -66,7 +66,7 @@ namespace ZensaLin.Client
             var availableLabel = new Label { TextColor = Color.White, HorizontalOptions = LayoutOptions.CenterAndExpand, VerticalOptions = LayoutOptions.CenterAndExpand, FontSize = 26, HorizontalTextAlignment = TextAlignment.Center };
 
 
-            if (sqlApp.ClassAttendeesNumber == sqlApp.ClassCapacity)
+            if (sqlApp.ClassCapacity != 0 && sqlApp.ClassAttendeesNumber == sqlApp.ClassCapacity)
             {
                 availability = false;
                 availableLabel.Text = "No Available Places";
@@ -112,12 +112,12 @@ namespace ZensaLin.Client
                 imageClass = new Image {  Source = ImageSource.FromFile("O7MF4F0.png") };
             }
 
-            if(sqlApp.IsPlaceBook)
+            if(sqlApp.IsPlaceBook && !string.IsNullOrEmpty(usetLogintype))
             {
                 bookButton.Clicked += OnActionSheetSimpleClicked;
                 availablePosition = sqlApp.RemainingPlaces;
             }
-            else
+            else if (!string.IsNullOrEmpty(usetLogintype))
             {
                 bookButton.Clicked += BookBtn_clikcked;
             }
@@ -253,7 +253,7 @@ namespace ZensaLin.Client
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        if (isbokded.Result)
+                        if (isbokded != null && isbokded.Result)
                         {
                             var navPage = new NavigationPage(new StartMenu(App.MobUser.Role))
                             {
@@ -267,7 +267,7 @@ namespace ZensaLin.Client
                         else
                         {
                             UserDialogs.Instance.HideLoading();
-                            UserDialogs.Instance.ShowError(isbokded.Reason, 2000);
+                            UserDialogs.Instance.ShowError(isbokded?.Reason ?? Helpers.Helpers.NoConString, 2000);
                         }
                     });
                 });
@@ -316,7 +316,7 @@ namespace ZensaLin.Client
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            if (isbokded.Result)
+                            if (isbokded != null && isbokded.Result)
                             {
                                 var navPage = new NavigationPage(new StartMenu(App.MobUser.Role))
                                 {
@@ -330,7 +330,7 @@ namespace ZensaLin.Client
                             else
                             {
                                 UserDialogs.Instance.HideLoading();
-                                UserDialogs.Instance.ShowError(isbokded.Reason, 2000);
+                                UserDialogs.Instance.ShowError(isbokded?.Reason ?? Helpers.Helpers.NoConString, 2000);
                             }
                         });
                     });

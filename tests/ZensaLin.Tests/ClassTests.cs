@@ -55,10 +55,11 @@ namespace ZensaLin.Tests
             Assert.Contains("Success: Cancel Completed", Phone.After(screen, "answer Yes"));
             Assert.Contains("booking: carla booked Spin " + Tomorrow, server.Log);
 
-            var signedOut = Phone.Run(server.Url, Built.Home(), OpenTomorrowsSpin.Concat(new[] { "tap PLEASE LOGIN FIRST", "answer 1" }).ToArray());
+            var signedOut = Phone.Run(server.Url, Built.Home(), OpenTomorrowsSpin.Concat(new[] { "tap PLEASE LOGIN FIRST" }).ToArray());
             Assert.Contains("[Please Login First]", Phone.After(signedOut, "pick 1"));
-            Assert.Contains("== Login ==", Phone.After(signedOut, "tap PLEASE LOGIN FIRST"));
-            Assert.Contains("! : Please Login First [OK]", Phone.After(signedOut, "answer 1"));
+            var login = Phone.After(signedOut, "tap PLEASE LOGIN FIRST");
+            Assert.Contains("== Login ==", login);
+            Assert.DoesNotContain("! ", login);
         }
 
         [Fact]

@@ -46,7 +46,7 @@ namespace ZensaLin.Tests
         {
             using var server = new GymServer();
             var screen = Phone.Run(server.Url, server.Home("carla", "carla1"), "tap FEEDBACK", "tap SUBMIT", "answer OK",
-                "type 1 " + new string('a', 3000), "tap SUBMIT", "answer OK", "type 1 The new spin bikes are great", "tap SUBMIT");
+                "type 1 " + new string('a', 3001), "tap SUBMIT", "answer OK", "type 1 The new spin bikes are great", "tap SUBMIT");
 
             Assert.Contains("! : Feedback text cannot be empty [OK]", Phone.After(screen, "tap SUBMIT"));
             Assert.Contains("! : Feedback cannot exceed 3000 characters [OK]", Phone.After(screen, "tap SUBMIT", 2));

@@ -206,6 +206,12 @@ namespace Galnetec.Client
                 {
                 Device.BeginInvokeOnMainThread(() =>
                 {
+                    if (result.IsFaulted || loyaltyPointsModel == null)
+                    {
+                        UserDialogs.Instance.HideLoading();
+                        UserDialogs.Instance.Alert(Helpers.NoConString, Helpers.NoConStringTitle);
+                        return;
+                    }
                     // Appends to the label's current text, so calling this twice repeats the
                     // balance after the prefix.
                     yourPoints.Text += loyaltyPointsModel.UserPoints;
@@ -227,11 +233,10 @@ namespace Galnetec.Client
                             membershipName.IsVisible = true;
                         }
 
-                        // NoRes is shared by both lists; once the gifts branch sets it visible,
-                        // this else branch leaves it visible.
+                        // NoRes tells of the gifts, so it follows the gifts list, not this one.
                         if (loyaltyPointsModel.LoyaltyPoints == null || loyaltyPointsModel.LoyaltyPoints.Count == 0)
                         {
-                            NoRes.IsVisible = true;
+                            NoRes.IsVisible = !loyalListView.IsVisible;
                             loyalListView2.IsVisible = false;
                             membershipName2.IsVisible = false;
                         }
