@@ -38,11 +38,7 @@ namespace ZensaLin.Trainer
         private readonly Button _sbmtBtn = new MainGalnetecButton("Schedule PT Session");
         private readonly Button _checkTrainerButton = new MainGalnetecButton("Check Available Trainers");
         private readonly Label _lblFooter = new Label { IsVisible = false, FontSize = 16, HorizontalOptions = LayoutOptions.Center };
-        /// <summary>
-        /// Static labels are shared by every PtAddPage, so IsVisible set for one role carries over
-        /// to later pages, and the same view would have two parents if two pages existed at once.
-        /// </summary>
-        private static readonly Label ClientTitleLabel = new Label
+        private readonly Label ClientTitleLabel = new Label
         {
             Text = "Available Clients",
             FontSize = 18,
@@ -61,7 +57,7 @@ namespace ZensaLin.Trainer
         };
 
 
-        private static readonly Label TrainerTitleLabel = new Label
+        private readonly Label TrainerTitleLabel = new Label
         {
             Text = "Available Trainers",
             FontSize = 18,
@@ -385,8 +381,7 @@ namespace ZensaLin.Trainer
                     }).ContinueWith(result2 =>
                     {
                         // ContinueWith runs whether the task succeeded or faulted. If
-                        // AddPtSchedule threw, status is still null and status.ToLower() throws
-                        // inside this callback, so the loading dialog is not hidden.
+                        // AddPtSchedule threw, status is still null and the failure branch shows.
                         Device.BeginInvokeOnMainThread(async () =>
                         {
 
@@ -395,7 +390,7 @@ namespace ZensaLin.Trainer
                             // no sessions left, "debt" means an unpaid balance, "exp" means an
                             // expired membership; anything else is a failure. The comparison
                             // ignores case.
-                            if (status.ToLower() == "true")
+                            if (status?.ToLower() == "true")
                             {
 
                                 UserDialogs.Instance.ShowSuccess("Done", 3000);
@@ -406,7 +401,7 @@ namespace ZensaLin.Trainer
 
                                 await Application.Current.MainPage.Navigation.PopToRootAsync();
                             }
-                            else if (status.ToLower() == "nopt")
+                            else if (status?.ToLower() == "nopt")
                             {
 
                                 UserDialogs.Instance.ShowError("No remaining pt in your balance", 3000);
@@ -418,7 +413,7 @@ namespace ZensaLin.Trainer
 
 
 
-                            else if (status.ToLower() == "debt")
+                            else if (status?.ToLower() == "debt")
                             {
 
                                 UserDialogs.Instance.ShowError("You cannot book a pt session. A pending payment needs to be settle", 3000);
@@ -428,7 +423,7 @@ namespace ZensaLin.Trainer
                                 await Application.Current.MainPage.Navigation.PopToRootAsync();
                             }
 
-                            else if (status.ToLower() == "exp")
+                            else if (status?.ToLower() == "exp")
                             {
 
                                 UserDialogs.Instance.ShowError("You cannot book a session because your membership is expired", 3000);
@@ -473,15 +468,14 @@ namespace ZensaLin.Trainer
 
 
 
-            var keyWord = _searchBar.Text;
+            var keyWord = _searchBar.Text ?? "";
 
 
 
             Device.BeginInvokeOnMainThread(() =>
             {
 
-                // keyWord can be null if the search text is cleared to null, and Trim() would then
-                // throw.
+                // A search text cleared to null is read as empty.
                 if (keyWord.Trim().Length != 0)
                 {
                     // The match is a case-insensitive substring on the trimmed FullName, so "ann"
@@ -507,9 +501,11 @@ namespace ZensaLin.Trainer
                 }
                 else
                 {
-                    // A blank query restores the full list but does not reset visibility. A list
-                    // hidden by an earlier search with no matches stays hidden.
+                    // A blank query restores the full list and its visibility, which an earlier
+                    // search with no matches may have hidden.
                     _clientList.ItemsSource = _lstClient;
+                    _clientList.IsVisible = _lstClient.Count != 0;
+                    _noRes.IsVisible = _lstClient.Count == 0;
 
                 }
 
@@ -556,14 +552,18 @@ namespace ZensaLin.Trainer
                     Task.Run(async () =>
                     {
 
-                        // If GetClients returns null, the Count check in the continuation throws
-                        // on the UI thread and the loading dialog stays open.
                         _lstClient = await DataController.GetClients();
 
                     }).ContinueWith(result =>
                     {
                         Device.BeginInvokeOnMainThread(() =>
                             {
+                                if (result.IsFaulted || _lstClient == null)
+                                {
+                                    UserDialogs.Instance.HideLoading();
+                                    UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                                    return;
+                                }
                                 if (_lstClient.Count != 0)
                                 {
                                     _clientList.ItemsSource = _lstClient;
@@ -628,8 +628,12 @@ namespace ZensaLin.Trainer
             {
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    // A null result or a faulted fetch leaves _lstTrainers as null or stale. A
-                    // null makes Count throw, and then the loading dialog is not hidden.
+                    if (result.IsFaulted || _lstTrainers == null)
+                    {
+                        UserDialogs.Instance.HideLoading();
+                        UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                        return;
+                    }
                     if (_lstTrainers.Count != 0)
                     {
                         _trainerList.ItemsSource = _lstTrainers;

@@ -275,6 +275,12 @@ namespace ZensaLin.Trainer
 
                     Device.BeginInvokeOnMainThread(() =>
                     {
+                        if (result.IsFaulted || _lstEventsDay == null)
+                        {
+                            UserDialogs.Instance.HideLoading();
+                            UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                            return;
+                        }
                         // Back on the main thread before touching the views, since the
                         // continuation runs on a pool thread.
                         _lstClassView.ItemsSource = _lstEventsDay;

@@ -213,12 +213,12 @@ namespace ZensaLin.Trainer
 
                         // "nopt" means the client has no PT sessions left; unlike the other
                         // outcomes it keeps this page open.
-                        if (res.ToLower().Trim() == "nopt".ToLower().Trim())
+                        if (res?.ToLower().Trim() == "nopt".ToLower().Trim())
                         {
                             UserDialogs.Instance.Alert("No remaining pt sessions for this client. please contact your administrator");
                         }
 
-                        else if (res.ToLower() == "true")
+                        else if (res?.ToLower() == "true")
                         {                         
                             UserDialogs.Instance.ShowSuccess("Updated", 3000);
                             await Task.Delay(TimeSpan.FromSeconds(1));

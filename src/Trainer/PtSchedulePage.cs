@@ -145,6 +145,12 @@ namespace ZensaLin.Trainer
 
                     Device.BeginInvokeOnMainThread(() =>
                     {
+                        if (result.IsFaulted || LstApointments == null)
+                        {
+                            UserDialogs.Instance.HideLoading();
+                            UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                            return;
+                        }
 
                         Calendar2.AppointmentsSource = LstApointments;
 

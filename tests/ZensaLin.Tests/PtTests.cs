@@ -56,7 +56,7 @@ namespace ZensaLin.Tests
         {
             using var server = new GymServer();
             var screen = Phone.Run(server.Url, server.Home("admin", "admin1"), AddTomorrow("ADD PT SESSION", 1)
-                .Concat(AddTomorrow("ADD FA SESSION", 1, 5).Take(6)).Concat(new[] { "type \"Client Name\" zzz", "type \"Client Name\" carl", "pick 1", "pick 2", "tap SCHEDULE FA SESSION" }).ToArray());
+                .Concat(AddTomorrow("ADD FA SESSION", 1, 5).Take(6)).Concat(new[] { "type \"Client Name\" zzz", "type \"Client Name\" \"\"", "type \"Client Name\" carl", "pick 1", "pick 2", "tap SCHEDULE FA SESSION" }).ToArray());
 
             var trainers = Phone.After(screen, "tap CHECK AVAILABLE TRAINERS");
             Assert.Contains("Available Clients\n1. Carla Mendes | 555 0145 | Status: Active | Remaining PT: 1\n2. Daniel Okafor", trainers);
@@ -65,6 +65,7 @@ namespace ZensaLin.Tests
             Assert.Contains("== Add Private Training ==", Phone.After(screen, "tap ADD FA SESSION"));
             Assert.Contains("Available Trainers\n4. Nina Park\n", Phone.After(screen, "tap CHECK AVAILABLE TRAINERS", 2));
             Assert.Contains("Available Clients\nNo Clients Available\n", Phone.After(screen, "type \"Client Name\" zzz"));
+            Assert.Contains("Available Clients\n1. Carla Mendes", Phone.After(screen, "type \"Client Name\" \"\""));
             Assert.Contains("Success: Done", Phone.After(screen, "tap SCHEDULE FA SESSION"));
             Assert.Contains("session: PT 5 of carla with tom on " + Tomorrow + " 15:00 - 16:00 added by admin", server.Log);
             Assert.Contains("session: FA 6 of carla with nina on " + Tomorrow + " 15:00 - 16:00 added by admin", server.Log);
