@@ -54,8 +54,7 @@ namespace ZensaLin.Client
                     {
                         if (result.IsFaulted || aboutUsModel == null)
                         {
-                            UserDialogs.Instance.HideLoading();
-                            UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                            Helpers.Helpers.ShowNoConnection();
                             return;
                         }
                         GymName.Text = aboutUsModel.GymName;

@@ -104,8 +104,7 @@ namespace ZensaLin.Client
                                          {
                                              if (result.IsFaulted || lstEventsDay == null)
                                              {
-                                                 UserDialogs.Instance.HideLoading();
-                                                 UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                                                 Helpers.Helpers.ShowNoConnection();
                                                  return;
                                              }
                                              // The day's details may come back empty even though
@@ -179,8 +178,7 @@ namespace ZensaLin.Client
                         {
                             if (result.IsFaulted || lstApointments == null)
                             {
-                                UserDialogs.Instance.HideLoading();
-                                UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                                Helpers.Helpers.ShowNoConnection();
                                 return;
                             }
                             calendar.AppointmentsSource = lstApointments;

@@ -50,8 +50,7 @@ namespace ZensaLin.Client
                         {
                             if (result.IsFaulted || lstEventsDay == null)
                             {
-                                UserDialogs.Instance.HideLoading();
-                                UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                                Helpers.Helpers.ShowNoConnection();
                                 return;
                             }
                             var suburb = Helpers.Helpers.GetMobUser().DefaultLocation;

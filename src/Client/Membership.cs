@@ -49,8 +49,7 @@ namespace ZensaLin.Client
                 {
                     if (result.IsFaulted || _membership == null)
                     {
-                        UserDialogs.Instance.HideLoading();
-                        UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                        Helpers.Helpers.ShowNoConnection();
                         return;
                     }
                     _details.Children.Add(new Label { Text = _membership.MembershipName, FontSize = 18, FontAttributes = FontAttributes.Bold, TextColor = Color.Black });

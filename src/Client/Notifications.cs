@@ -69,8 +69,7 @@ namespace ZensaLin.Client
                 {
                     if (result.IsFaulted || _messages == null)
                     {
-                        UserDialogs.Instance.HideLoading();
-                        UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                        Helpers.Helpers.ShowNoConnection();
                         return;
                     }
                     _messageList.ItemsSource = _messages;

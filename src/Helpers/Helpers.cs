@@ -1,3 +1,4 @@
+using Acr.UserDialogs;
 using ZensaLin.Models;
 using Newtonsoft.Json;
 using System;
@@ -68,6 +69,15 @@ namespace ZensaLin.Helpers
                 return mobAuthUser;
             }
             return mobAuthUser;
+        }
+
+        /// <summary>
+        /// Hides the loading dialog and tells the user the server could not be reached.
+        /// </summary>
+        public static void ShowNoConnection()
+        {
+            UserDialogs.Instance.HideLoading();
+            UserDialogs.Instance.Alert(NoConString, NoConStringTitle);
         }
     }
 }

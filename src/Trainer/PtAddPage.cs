@@ -560,8 +560,7 @@ namespace ZensaLin.Trainer
                             {
                                 if (result.IsFaulted || _lstClient == null)
                                 {
-                                    UserDialogs.Instance.HideLoading();
-                                    UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                                    Helpers.Helpers.ShowNoConnection();
                                     return;
                                 }
                                 if (_lstClient.Count != 0)
@@ -630,8 +629,7 @@ namespace ZensaLin.Trainer
                 {
                     if (result.IsFaulted || _lstTrainers == null)
                     {
-                        UserDialogs.Instance.HideLoading();
-                        UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                        Helpers.Helpers.ShowNoConnection();
                         return;
                     }
                     if (_lstTrainers.Count != 0)

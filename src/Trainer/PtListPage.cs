@@ -277,8 +277,7 @@ namespace ZensaLin.Trainer
                     {
                         if (result.IsFaulted || _lstEventsDay == null)
                         {
-                            UserDialogs.Instance.HideLoading();
-                            UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                            Helpers.Helpers.ShowNoConnection();
                             return;
                         }
                         // Back on the main thread before touching the views, since the

@@ -147,8 +147,7 @@ namespace ZensaLin.Trainer
                     {
                         if (result.IsFaulted || LstApointments == null)
                         {
-                            UserDialogs.Instance.HideLoading();
-                            UserDialogs.Instance.Alert(Helpers.Helpers.NoConString, Helpers.Helpers.NoConStringTitle);
+                            Helpers.Helpers.ShowNoConnection();
                             return;
                         }
 

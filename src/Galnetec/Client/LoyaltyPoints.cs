@@ -208,8 +208,7 @@ namespace Galnetec.Client
                 {
                     if (result.IsFaulted || loyaltyPointsModel == null)
                     {
-                        UserDialogs.Instance.HideLoading();
-                        UserDialogs.Instance.Alert(Helpers.NoConString, Helpers.NoConStringTitle);
+                        Helpers.ShowNoConnection();
                         return;
                     }
                     // Appends to the label's current text, so calling this twice repeats the
