@@ -167,7 +167,7 @@ namespace ZensaLin.Client
                 // touched back on the main thread.
                 Task.Run(async () =>
                 {
-                    lstApointments = await DataController.GetCalenderEvents();
+                    lstApointments = await DataController.GetCalendarEvents();
 
                 }).ContinueWith((result) =>
 

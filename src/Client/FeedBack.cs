@@ -120,7 +120,7 @@ namespace ZensaLin.Client
                    {
                        if (Result)
                        {
-                           if (await DataController.SubmitRegistration(_feedbackText.Text))
+                           if (await DataController.SubmitFeedback(_feedbackText.Text))
                            {
                                UserDialogs.Instance.HideLoading();
                                // The page is closed only on success; a failed submission keeps

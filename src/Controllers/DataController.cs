@@ -38,7 +38,7 @@ namespace ZensaLin.Controllers
 
             try
             {
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 var keyValues = new List<KeyValuePair<string, string>>
                 { 
@@ -48,7 +48,7 @@ namespace ZensaLin.Controllers
                 var requestContent = new FormUrlEncodedContent(keyValues);
                 var url = new Uri((serverUrl + listUrl));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -70,18 +70,18 @@ namespace ZensaLin.Controllers
         /// This is the only request sent as a GET with no auth string, so the class schedule does
         /// not depend on a signed-in user.
         /// </summary>
-        public static async Task<List<Appointment>> GetCalenderEvents()
+        public static async Task<List<Appointment>> GetCalendarEvents()
         {
             List<Appointment> lstAppointments = new List<Appointment>();
 
             try
             {
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 var url = new Uri((serverUrl + "PopulateScheduleClasses"));
 
                 // Both the request and the body are awaited.
-                using (var response = await HttpClientHandler.GetAsync(url))
+                using (var response = await httpClient.GetAsync(url))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -119,11 +119,11 @@ namespace ZensaLin.Controllers
                 };
 
                 var requestContent = new FormUrlEncodedContent(keyValues);
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 var url = new Uri((serverUrl + "GetPtSessionsList"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -150,7 +150,7 @@ namespace ZensaLin.Controllers
 
             try
             {
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 var authString = Helpers.Helpers.GetAuthString();
 
@@ -164,7 +164,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "GetListEventsPerDay"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -193,7 +193,7 @@ namespace ZensaLin.Controllers
             try
             {
                 var authString = Helpers.Helpers.GetAuthString();
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 var keyValues = new List<KeyValuePair<string, string>>
                 {
@@ -204,7 +204,7 @@ namespace ZensaLin.Controllers
                 var requestContent = new FormUrlEncodedContent(keyValues);
                 var url = new Uri((serverUrl + "GetListPtPerDay"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -224,19 +224,19 @@ namespace ZensaLin.Controllers
         }
 
         /// <summary>
-        /// positon is optional; when it is null or empty, the form carries only the auth string and
+        /// position is optional; when it is null or empty, the form carries only the auth string and
         /// class id.
         /// </summary>
-        public static async Task<BookResult> PerformBooking(string sqlApId, string positon = "")
+        public static async Task<BookResult> PerformBooking(string sqlApId, string position = "")
         {
             BookResult isBooked = new BookResult();
 
             try
             {
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
                 FormUrlEncodedContent requestContent;
 
-                if (string.IsNullOrEmpty(positon))
+                if (string.IsNullOrEmpty(position))
                 {
                     var keyValues = new List<KeyValuePair<string, string>>
                     {
@@ -251,7 +251,7 @@ namespace ZensaLin.Controllers
                     {
                         new KeyValuePair<string, string>("authString", Helpers.Helpers.GetAuthString()),
                         new KeyValuePair<string, string>("classId", sqlApId),
-                        new KeyValuePair<string, string>("positon", positon)
+                        new KeyValuePair<string, string>("positon", position)
                     };
                     requestContent = new FormUrlEncodedContent(keyValues);
                 }
@@ -259,7 +259,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "PerformBooking"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -288,7 +288,7 @@ namespace ZensaLin.Controllers
 
             try
             {
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 var keyValues = new List<KeyValuePair<string, string>>
                 {
@@ -299,7 +299,7 @@ namespace ZensaLin.Controllers
                 var requestContent = new FormUrlEncodedContent(keyValues);
                 var url = new Uri((serverUrl + "CancelBooking"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -327,7 +327,7 @@ namespace ZensaLin.Controllers
             List<TrainerUser> trainerUsers = new List<TrainerUser>();
             try
             {
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 var keyValues = new List<KeyValuePair<string, string>>
                 {
@@ -340,7 +340,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "GetAvailableTrainers"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -367,7 +367,7 @@ namespace ZensaLin.Controllers
             MembershipViewModel membershipViewModel = new MembershipViewModel();
             try
             {
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 var keyValues = new List<KeyValuePair<string, string>>
                       {
@@ -378,7 +378,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "GetMembershipInfo"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -402,10 +402,10 @@ namespace ZensaLin.Controllers
         /// </summary>
         public static async Task<List<MessageInfo>> GetUserMessages()
         {
-            List<MessageInfo> membershipViewModel = new List<MessageInfo>();
+            List<MessageInfo> messages = new List<MessageInfo>();
             try
             {
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 var keyValues = new List<KeyValuePair<string, string>>
                       {
@@ -416,39 +416,39 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "GetUserMessages"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
                         var content = await response.Content.ReadAsStringAsync();
-                        membershipViewModel = JsonConvert.DeserializeObject<List<MessageInfo>>(content);
-                        return membershipViewModel;
+                        messages = JsonConvert.DeserializeObject<List<MessageInfo>>(content);
+                        return messages;
                     }
                 }
             }
             catch (Exception ex)
             {
-                return membershipViewModel;
+                return messages;
             }
 
-            return membershipViewModel;
+            return messages;
 
         }
 
         /// <summary>
-        /// This is the only call that sends raw credentials instead of the auth string. The form
-        /// keys are "userName" and "pass", even though the parameter is named userNumber.
+        /// This is the only call that sends raw credentials instead of the auth string, under the
+        /// form keys "userName" and "pass".
         /// </summary>
-        public static async Task<MobUser> AuthenticateUser(string userNumber, string userPass)
+        public static async Task<MobUser> AuthenticateUser(string userName, string userPass)
         {
             MobUser mobUser = new MobUser();
             try
             {
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 var keyValues = new List<KeyValuePair<string, string>>
                 {
-                    new KeyValuePair<string, string>("userName", userNumber),
+                    new KeyValuePair<string, string>("userName", userName),
                     new KeyValuePair<string, string>("pass", userPass)
                 };
 
@@ -456,7 +456,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "AuthenticateUser"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -500,7 +500,7 @@ namespace ZensaLin.Controllers
             try
             {
                 var authString = Helpers.Helpers.GetAuthString();
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 var requestContent = new FormUrlEncodedContent(new[]
                        {
@@ -514,7 +514,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "AddPtSessions"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -546,7 +546,7 @@ namespace ZensaLin.Controllers
             try
             {
                 var authString = Helpers.Helpers.GetAuthString();
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 var requestContent = new FormUrlEncodedContent(new[]
                        {
@@ -556,7 +556,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "UpdatePtSession"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -581,8 +581,8 @@ namespace ZensaLin.Controllers
         /// </summary>
         public static async Task<bool> PerformLogout()
         {
-            bool isLogesOut = false;
-            var HttpClientHandler = new HttpClient();
+            bool isLoggedOut = false;
+            var httpClient = new HttpClient();
 
             try
             {
@@ -597,25 +597,25 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "LogOut"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
                         var content = await response.Content.ReadAsStringAsync();
-                        isLogesOut = JsonConvert.DeserializeObject<bool>(content);
+                        isLoggedOut = JsonConvert.DeserializeObject<bool>(content);
                         // Auth.txt is emptied only when the server answers true. A false answer, a
                         // failed status or an exception leaves the stored user as it was.
-                        if (isLogesOut)
+                        if (isLoggedOut)
                         {
                             await DependencyService.Get<ISaveAndLoad>().SaveTextAsync("Auth.txt", "");
                         }
-                        return isLogesOut;
+                        return isLoggedOut;
                     }
                 }
             }
             catch (Exception ex)
             {
-                return isLogesOut;
+                return isLoggedOut;
             }
 
             // Any path without a success status reports false.
@@ -627,10 +627,10 @@ namespace ZensaLin.Controllers
         /// </summary>
         public static async Task<AboutUsModel> GetAboutUs()
         {
-            AboutUsModel membershipViewModel = new AboutUsModel();
+            AboutUsModel aboutUsModel = new AboutUsModel();
             try
             {
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 var keyValues = new List<KeyValuePair<string, string>>
                       {
@@ -641,22 +641,22 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "GetAboutUs"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
                         var content = await response.Content.ReadAsStringAsync();
-                        membershipViewModel = JsonConvert.DeserializeObject<AboutUsModel>(content);
-                        return membershipViewModel;
+                        aboutUsModel = JsonConvert.DeserializeObject<AboutUsModel>(content);
+                        return aboutUsModel;
                     }
                 }
             }
             catch (Exception ex)
             {
-                return membershipViewModel;
+                return aboutUsModel;
             }
 
-            return membershipViewModel;
+            return aboutUsModel;
 
         }
 
@@ -669,7 +669,7 @@ namespace ZensaLin.Controllers
             try
             {
                 var authString = Helpers.Helpers.GetAuthString();
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
                 var url = serverUrl + "SetRegToken";
                 var requestContent = new FormUrlEncodedContent(new[]
                        {
@@ -680,7 +680,7 @@ namespace ZensaLin.Controllers
 
 
                 var uri = new Uri(url);
-                using (var response = await HttpClientHandler.PostAsync(uri, requestContent))
+                using (var response = await httpClient.PostAsync(uri, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -703,16 +703,16 @@ namespace ZensaLin.Controllers
         }
 
         /// <summary>
-        /// Despite the name, this posts the text as "feedbackMsg". A true reply means the server
-        /// accepted it; every failure path yields false.
+        /// Posts the text as "feedbackMsg" to the SubmitRegistration endpoint. A true reply means the
+        /// server accepted it; every failure path yields false.
         /// </summary>
-        public static async Task<bool> SubmitRegistration(string feedback)
+        public static async Task<bool> SubmitFeedback(string feedback)
         {
             bool serverResponse = false;
 
             try
             {
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 var keyValues = new List<KeyValuePair<string, string>>
                       {
@@ -724,7 +724,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "SubmitRegistration"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -753,7 +753,7 @@ namespace ZensaLin.Controllers
 
             try
             {
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 // msgId ties the rating to a message and idPt to a session; both are sent as
                 // given, without checks.
@@ -769,7 +769,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "SetPtRating"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
@@ -796,7 +796,7 @@ namespace ZensaLin.Controllers
             LoyaltyPointsModel loyaltyPointsModel = new LoyaltyPointsModel();
             try
             {
-                var HttpClientHandler = new HttpClient();
+                var httpClient = new HttpClient();
 
                 var keyValues = new List<KeyValuePair<string, string>>
                 {
@@ -807,7 +807,7 @@ namespace ZensaLin.Controllers
 
                 var url = new Uri((serverUrl + "GetLoyaltyPoints"));
 
-                using (var response = await HttpClientHandler.PostAsync(url, requestContent))
+                using (var response = await httpClient.PostAsync(url, requestContent))
                 {
                     if (response.IsSuccessStatusCode)
                     {
