@@ -16,13 +16,13 @@ namespace ZensaLin
             Title = "Logout";
             
             // Build the page.
-            var stackLayoutLoginComplete = new StackLayout
+            var stackLayout = new StackLayout
             {
                 BackgroundColor = Color.FromHex("fefefe"),
                 Padding = new Thickness(10, 10, 10, 10),
             };
             
-            Content = stackLayoutLoginComplete;
+            Content = stackLayout;
             
             // Queued on the main thread so the confirm dialog opens after the constructor has
             // returned.

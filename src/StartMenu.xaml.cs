@@ -17,7 +17,7 @@ namespace ZensaLin
     public class StartMenu : ContentPage
     {
         private readonly Grid _grid;
-        readonly Image _beachImage;
+        readonly Image _logo;
         private readonly BoxView _boxView;
         /// <summary>
         /// Static, so once set to 20 on iOS it stays 20 for every later page instance in the
@@ -114,12 +114,12 @@ namespace ZensaLin
             // Signed-out variant: the page content is not wrapped in a ScrollView, so it relies on
             // the few tiles fitting on screen.
             _grid = new Grid();
-            _beachImage = new Image
+            _logo = new Image
             {
                 Aspect = Aspect.AspectFit,
                 Source = "logo175.png",
             };
-            _beachImage.Margin = new Thickness(20, 10, 0, 30);
+            _logo.Margin = new Thickness(20, 10, 0, 30);
             _boxView = new BoxView
             {
                 Color = StyleResource.GalneTecGreenColor,
@@ -141,18 +141,18 @@ namespace ZensaLin
             var aboutUs = new IconButtonStackLayout("About us", "aboutus.png", typeof(AboutUs));
             _grid.Children.Add(aboutUs, 1, 1);
 
-            var tempstcklayout = new StackLayout
+            var stackLayout = new StackLayout
             {
                 Padding = new Thickness(10, 30, 10, 0),
                 HorizontalOptions = LayoutOptions.StartAndExpand,
                 VerticalOptions = LayoutOptions.StartAndExpand,
 
             };
-            tempstcklayout.Children.Add(_beachImage);
-            tempstcklayout.Children.Add(_grid);
+            stackLayout.Children.Add(_logo);
+            stackLayout.Children.Add(_grid);
 
 
-            Content = tempstcklayout;
+            Content = stackLayout;
         }
 
         /// <summary>
@@ -226,12 +226,12 @@ namespace ZensaLin
         {
             _grid = new Grid();
             //Image
-            _beachImage = new Image
+            _logo = new Image
             {
                 Aspect = Aspect.AspectFit,
                 Source = "logo175.png",
             };
-            _beachImage.Margin = new Thickness(20, 10, 0, 30);
+            _logo.Margin = new Thickness(20, 10, 0, 30);
             _boxView = new BoxView
             {
                 Color = StyleResource.GalneTecGreenColor,
@@ -257,7 +257,7 @@ namespace ZensaLin
                     WidthRequest = 20,
                     HeightRequest = 20
                 };
-                logoutbutton.Clicked += LogInBtn_ClickedAsync;
+                logoutbutton.Clicked += LogoutBtn_ClickedAsync;
                 AbsoluteLayout.SetLayoutFlags(logoutbutton, AbsoluteLayoutFlags.PositionProportional);
                 // Proportional position (1, 0.9) puts the 50x50 button at the right edge near the
                 // bottom of the 50-high title bar; size stays absolute.
@@ -266,7 +266,7 @@ namespace ZensaLin
             }
             if (Device.RuntimePlatform == Device.iOS)
             {
-                _beachImage.Margin = new Thickness(0, 0, 0, 10);
+                _logo.Margin = new Thickness(0, 0, 0, 10);
             }
             NavigationPage.SetHasNavigationBar(this, false);
             BackgroundColor = Color.FromHex("#fff");
@@ -277,16 +277,16 @@ namespace ZensaLin
             // BuildDefaultMenu must run first so every role keeps Class Schedule at (0,1).
             switch (role)
             {
-                case "administrator":
-                case "sales executive":
+                case Helpers.Helpers.AdministratorRole:
+                case Helpers.Helpers.SalesExec:
                     BuildAdminMenu();
                     break;
 
-                case "client":
+                case Helpers.Helpers.ClientRole:
                     BuildClientMenu();
                     break;
 
-                case "trainer":
+                case Helpers.Helpers.TrainerRole:
                     BuildTrainerMenu();
                     break;
 
@@ -308,16 +308,16 @@ namespace ZensaLin
             // no tiles below row 1.
             if (!string.IsNullOrEmpty(role))
             {
-                var _boxView2 = new BoxView
+                var boxView2 = new BoxView
                 {
                     Color = StyleResource.GalneTecGreenColor,
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     MinimumHeightRequest = 2
                 };
 
-                Grid.SetRow(_boxView2, 2);
-                Grid.SetColumnSpan(_boxView2, 3);
-                _grid.Children.Add(_boxView2);
+                Grid.SetRow(boxView2, 2);
+                Grid.SetColumnSpan(boxView2, 3);
+                _grid.Children.Add(boxView2);
                 var boxView4 = new BoxView
                 {
                     Color = StyleResource.GalneTecGreenColor,
@@ -330,7 +330,7 @@ namespace ZensaLin
                 _grid.Children.Add(boxView4);
             }
 
-            var tempstcklayout = new StackLayout
+            var stackLayout = new StackLayout
             {
                 BackgroundColor = Color.FromHex("#eeeeee"),
                 Padding = new Thickness(10, 0, 10, 0),
@@ -338,27 +338,26 @@ namespace ZensaLin
                 VerticalOptions = LayoutOptions.StartAndExpand,
 
             };
-            tempstcklayout.Children.Add(titleContent);
-            tempstcklayout.Children.Add(_beachImage);
-            tempstcklayout.Children.Add(_grid);
+            stackLayout.Children.Add(titleContent);
+            stackLayout.Children.Add(_logo);
+            stackLayout.Children.Add(_grid);
 
 
             // Scrolling lets the three tile rows of the client menu stay reachable on short
             // screens.
-            Content = new ScrollView { BackgroundColor = Color.FromHex("#eeeeee"), Content = tempstcklayout };
+            Content = new ScrollView { BackgroundColor = Color.FromHex("#eeeeee"), Content = stackLayout };
 
         }
 
         /// <summary>
-        /// Despite its name this opens the Logout page; async void, so exceptions are caught and
-        /// logged here rather than lost.
+        /// Opens the Logout page; async void, so exceptions are caught and logged here rather than
+        /// lost.
         /// </summary>
-        private async void LogInBtn_ClickedAsync(object sender, EventArgs e)
+        private async void LogoutBtn_ClickedAsync(object sender, EventArgs e)
         {
             try
             {
-                Page page = (Page)Activator.CreateInstance(typeof(Logout));
-                await Navigation.PushAsync(page, false);
+                await Navigation.PushAsync(new Logout(), false);
             }
             catch (Exception ex)
             {

@@ -123,13 +123,13 @@ namespace ZensaLin
                                     UserDialogs.Instance.ShowSuccess("Verified");
                                     // The role decides which menu StartMenu builds; replacing
                                     // MainPage drops the login page from the back stack.
-                                    var regnrecp = new NavigationPage(new StartMenu(mobUser.Role))
+                                    var mainMenu = new NavigationPage(new StartMenu(mobUser.Role))
                                     {
                                         BarBackgroundColor = StyleResource.GalneTecGreenColor,
                                         BarTextColor = StyleResource.GalneTecBlackColor,
                                     };
 
-                                    Application.Current.MainPage = regnrecp;
+                                    Application.Current.MainPage = mainMenu;
 
                                     // Stored after navigation; pages opened from the menu must not
                                     // read it while being constructed.

@@ -24,15 +24,15 @@ namespace ZensaLin.Client
             // photo is loaded.
             if (Device.RuntimePlatform == Device.iOS)
 		    {
-                CarouselZoos.IsVisible = false;
+                CarouselPhotos.IsVisible = false;
             }
 		    // The logo shows while loading; it is hidden again once photos arrive.
 		    ImageReplacement.IsVisible = true;
 		    BackgroundColor = StyleResource.LayoutBackColor;
-            GetMembership();
+            GetAboutUs();
         }
 
-	    public void GetMembership()
+	    public void GetAboutUs()
 	    {
             var aboutUsModel = new AboutUsModel();
             // This try only covers scheduling the work; exceptions raised inside the task or its
@@ -72,7 +72,7 @@ namespace ZensaLin.Client
                         Facebook.FormattedText = formattedStringFb;
                         var fbTap = new TapGestureRecognizer();
                         // The handler captures aboutUsModel, so the tap opens whatever FbUserId
-                        // was loaded. Each call to GetMembership adds another recognizer to the
+                        // was loaded. Each call to GetAboutUs adds another recognizer to the
                         // same label, so calling it twice makes one tap fire twice.
                         fbTap.Tapped += (s, e) => { FacebookOnLabelClicked(aboutUsModel.FbUserId); };
                         Facebook.GestureRecognizers.Add(fbTap);
@@ -85,10 +85,9 @@ namespace ZensaLin.Client
                         instaTap.Tapped += (s, e) => { InstaOnLabelClicked(aboutUsModel.InstaUser); };
                         Insta.GestureRecognizers.Add(instaTap);
 
-                        // The first comparison is covered by IsNullOrEmpty; either way, an empty
-                        // or null feedback leaves the FeedBack label with no text at all, not even
-                        // its heading.
-                        if (aboutUsModel.ClientFeedback != string.Empty && !string.IsNullOrEmpty(aboutUsModel.ClientFeedback))
+                        // An empty or null feedback leaves the FeedBack label with no text at all,
+                        // not even its heading.
+                        if (!string.IsNullOrEmpty(aboutUsModel.ClientFeedback))
                         {
                             var formattedStringFeedBack = new FormattedString();
                             formattedStringFeedBack.Spans.Add(new Span { Text = "Our Clients Feedback: ", FontAttributes = FontAttributes.Bold });
@@ -155,14 +154,14 @@ namespace ZensaLin.Client
                         if (itemList.Count > 0)
                         {
                             ImageReplacement.IsVisible = false;
-                            CarouselZoos.IsVisible = true;
-                            CarouselZoos.ItemsSource = itemList;
+                            CarouselPhotos.IsVisible = true;
+                            CarouselPhotos.ItemsSource = itemList;
                         }
                         else
                         {
                             ImageReplacement.Margin = new Thickness(0,30,0,30);
                             ImageReplacement.IsVisible = true;
-                            CarouselZoos.IsVisible = false;
+                            CarouselPhotos.IsVisible = false;
                         }
                         
                         // Per-branch details replace the single Email, Address and MobileNumber
@@ -244,11 +243,10 @@ namespace ZensaLin.Client
                         }
                         else
                         {
-                            // The variable name says phone but this span builds the Address line.
-                            var formattedStringPhone = new FormattedString();
-                            formattedStringPhone.Spans.Add(new Span { Text = "Address: ", FontAttributes = FontAttributes.Bold });
-                            formattedStringPhone.Spans.Add(new Span { Text = aboutUsModel.Address, FontAttributes = FontAttributes.None });
-                            Address.FormattedText = formattedStringPhone;
+                            var formattedStringAddress = new FormattedString();
+                            formattedStringAddress.Spans.Add(new Span { Text = "Address: ", FontAttributes = FontAttributes.Bold });
+                            formattedStringAddress.Spans.Add(new Span { Text = aboutUsModel.Address, FontAttributes = FontAttributes.None });
+                            Address.FormattedText = formattedStringAddress;
                         
                             var formattedStringEmail = new FormattedString();
                             formattedStringEmail.Spans.Add(new Span { Text = "Email: ", FontAttributes = FontAttributes.Bold });

@@ -22,7 +22,7 @@ namespace ZensaLin.Client
         /// Static, so the loaded appointments are shared by every instance of this page and
         /// replaced by whichever instance loads last.
         /// </summary>
-        public static List<Appointment> lstApointments = new List<Appointment>();
+        public static List<Appointment> lstAppointments = new List<Appointment>();
         public static RadCalendar calendar;
         public static List<SqlAppointment> lstEventsDay;
         /// <summary>
@@ -34,7 +34,7 @@ namespace ZensaLin.Client
             Title = "Class Details";
             calendar = new CustomCalendar
             {
-                HeightRequest = StyleResource.CalenderHightRequest,
+                HeightRequest = StyleResource.CalendarHeightRequest,
                 SelectedDate = null,
                 GridLinesColor = StyleResource.GalneTecBlackColor,
                 GridLinesWidth = 1,
@@ -72,7 +72,7 @@ namespace ZensaLin.Client
                     {
                         // Only the calendar date is compared, so the time of day of an appointment
                         // does not matter.
-                        var eventOnDay = lstApointments.FindAll(c => c.StartDate.Date == selectedDate.Date);
+                        var eventOnDay = lstAppointments.FindAll(c => c.StartDate.Date == selectedDate.Date);
                         if (eventOnDay.Count == 0)
                         {
                             UserDialogs.Instance.Alert("No events for this day.");
@@ -112,9 +112,7 @@ namespace ZensaLin.Client
                                              // and only the loading dialog is hidden.
                                              if (lstEventsDay.Count != 0)
                                              {
-                                                 var c = new PhoenixPeaksPage(lstEventsDay.First()) { };
-
-                                                 await Navigation.PushAsync(c);
+                                                 await Navigation.PushAsync(new PhoenixPeaksPage(lstEventsDay.First()));
                                              }
                                              UserDialogs.Instance.HideLoading();
                                          }
@@ -130,11 +128,11 @@ namespace ZensaLin.Client
                             // sent to GetAllDayEvents matches the single-class branch, e.g.
                             // "05/03/2024" style.
                             var culture = new CultureInfo("en-US");
-                            string dayTxt = String.Format("{0}", selectedDate.Date.ToString(selectedDate.ToString("dd/MM/yyyy"), culture));
+                            string dayTxt = selectedDate.ToString("dd/MM/yyyy", culture);
 
                             lstEventsDay = await DataController.GetAllDayEvents(dayTxt);
 
-                            var eventsByDay = new ListClasses(lstEventsDay, dayTxt) {};
+                            var eventsByDay = new ListClasses(lstEventsDay, dayTxt);
                             await Navigation.PushAsync(eventsByDay);
                         }
                     }
@@ -167,7 +165,7 @@ namespace ZensaLin.Client
                 // touched back on the main thread.
                 Task.Run(async () =>
                 {
-                    lstApointments = await DataController.GetCalendarEvents();
+                    lstAppointments = await DataController.GetCalendarEvents();
 
                 }).ContinueWith((result) =>
 
@@ -176,12 +174,12 @@ namespace ZensaLin.Client
                     (
                         () =>
                         {
-                            if (result.IsFaulted || lstApointments == null)
+                            if (result.IsFaulted || lstAppointments == null)
                             {
                                 Helpers.Helpers.ShowNoConnection();
                                 return;
                             }
-                            calendar.AppointmentsSource = lstApointments;
+                            calendar.AppointmentsSource = lstAppointments;
                             AllowDayClick = true;
                             UserDialogs.Instance.HideLoading();
                         }

@@ -17,7 +17,7 @@ namespace ZensaLin.Client
         public bool Result;
         private readonly Label _footerTxt;
         private readonly Editor _feedbackText;
-        private readonly Button _logInBtn;
+        private readonly Button _submitBtn;
 
         public FeedBack()
         {
@@ -43,7 +43,7 @@ namespace ZensaLin.Client
                 TextColor = StyleResource.GalneTecBlackColor
             };
 
-            _logInBtn = new MainGalnetecButton("Submit", true);
+            _submitBtn = new MainGalnetecButton("Submit", true);
 
             Title = "Feedback";
 
@@ -66,20 +66,20 @@ namespace ZensaLin.Client
                 {
                     _footerTxt,
                     stackForm,
-                    _logInBtn
+                    _submitBtn
 
                 }
             };
 
             // Submission is wired only after the layout is built, so the editor exists when the
             // handler runs.
-            _logInBtn.Clicked += LogInBtn_Clicked;
+            _submitBtn.Clicked += SubmitBtn_Clicked;
 
             Result = true;
             Content = stackMessage;
         }
 
-        void LogInBtn_Clicked(object sender, System.EventArgs e)
+        void SubmitBtn_Clicked(object sender, System.EventArgs e)
         {
             Device.BeginInvokeOnMainThread
             (
@@ -93,8 +93,7 @@ namespace ZensaLin.Client
             // which hides the loading dialog whether or not the text was accepted.
             Task.Run(() =>
             {
-                // The length test repeats what IsNullOrEmpty already covers.
-                if (string.IsNullOrEmpty(_feedbackText.Text) || _feedbackText.Text.Length == 0)
+                if (string.IsNullOrEmpty(_feedbackText.Text))
                 {
                     UserDialogs.Instance.Alert("Feedback text cannot be empty");
                     Result = false;

@@ -36,11 +36,9 @@ namespace ZensaLin.Client
 
                 Task.Run(async () =>
                 {
-                    var list = await DataController.GetAllDayEvents(date);
-
                     // Assigned from the background task and only read in the main-thread
                     // continuation.
-                    lstEventsDay = list;
+                    lstEventsDay = await DataController.GetAllDayEvents(date);
 
                 }).ContinueWith((result) =>
                 {
@@ -53,7 +51,7 @@ namespace ZensaLin.Client
                                 Helpers.Helpers.ShowNoConnection();
                                 return;
                             }
-                            var suburb = Helpers.Helpers.GetMobUser().DefaultLocation;
+                            var defaultLocation = Helpers.Helpers.GetMobUser().DefaultLocation;
                             if (lstEventsDay.Count > 0)
                             {
 
@@ -74,7 +72,7 @@ namespace ZensaLin.Client
 
                                 // Matches a tab by its title, the location name, against the name of
                                 // the user's default location id; when none matches, the current tab stays.
-                                var page = Children.ToList().FirstOrDefault(cd => cd.Title == lstEventsDay.FirstOrDefault(p => p.IdLocation == suburb)?.Location);
+                                var page = Children.ToList().FirstOrDefault(cd => cd.Title == lstEventsDay.FirstOrDefault(p => p.IdLocation == defaultLocation)?.Location);
                                 // current page is a property of this class (a tabbedpage) which holds the value of the current active page.
                                 CurrentPage = page ?? CurrentPage;
 

@@ -52,7 +52,7 @@ namespace ZensaLin.Client
             };
             // Android uses a shorter row height; HasUnevenRows is already true, so rows may still
             // size to content.
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 lstClassView.RowHeight = 50;
                 lstClassView.HasUnevenRows = true;
@@ -74,18 +74,8 @@ namespace ZensaLin.Client
                 NoRes.IsVisible = false;
             }
 
-            StackLayout content = new StackLayout
-            {
-                VerticalOptions = LayoutOptions.FillAndExpand,
-                Orientation = StackOrientation.Vertical,
-                Children =
-                {
-                    lstClassView
-                }
-            };
-
             lstClassView.ItemSelected += listView_ItemSelected;
-            // The list itself becomes the content, so the stack built above is not shown.
+            // The list itself is the page content.
             Content = lstClassView;
         }
 

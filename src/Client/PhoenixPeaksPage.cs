@@ -13,14 +13,14 @@ namespace ZensaLin.Client
 {
     public class PhoenixPeaksPage : ContentPage
     {
-        private readonly int _sqlAppS;
+        private readonly int _sqlAppointmentId;
         DateTime now = DateTime.Now;
         static bool availability;
         static List<int> availablePosition;
 
         public PhoenixPeaksPage(SqlAppointment sqlApp)
         {
-            _sqlAppS = sqlApp.SqlAppointmentId;
+            _sqlAppointmentId = sqlApp.SqlAppointmentId;
 
             var absBox = new AbsoluteLayout {HeightRequest = 250, BackgroundColor = Color.Black};
 
@@ -30,16 +30,15 @@ namespace ZensaLin.Client
 
             var cancelBtn = new MainGalnetecButton("Cancel", true) { IsVisible = false };
 
-            var usetLogintype = App.MobUser.Role;
+            var userRole = App.MobUser.Role;
 
-            if (usetLogintype == "" || string.IsNullOrEmpty(usetLogintype))
+            if (string.IsNullOrEmpty(userRole))
             {
                 availability = false;
                 bookButton.Text = "Please Login First";
                 bookButton.Clicked += async (sender, args) =>
                 {
-                    var stPage = new StartPage();
-                    await Navigation.PushAsync(stPage);
+                    await Navigation.PushAsync(new StartPage());
                 };
             }
 
@@ -73,7 +72,7 @@ namespace ZensaLin.Client
             }
             else
             {
-                if((sqlApp.ClassAttendeesNumber == 0 && sqlApp.ClassCapacity == 0) || sqlApp.ClassCapacity ==0)
+                if(sqlApp.ClassCapacity ==0)
                 {
                     availableLabel.Text = "Available Places\nN/A";
                 }
@@ -112,14 +111,14 @@ namespace ZensaLin.Client
                 imageClass = new Image {  Source = ImageSource.FromFile("O7MF4F0.png") };
             }
 
-            if(sqlApp.IsPlaceBook && !string.IsNullOrEmpty(usetLogintype))
+            if(sqlApp.IsPlaceBook && !string.IsNullOrEmpty(userRole))
             {
                 bookButton.Clicked += OnActionSheetSimpleClicked;
                 availablePosition = sqlApp.RemainingPlaces;
             }
-            else if (!string.IsNullOrEmpty(usetLogintype))
+            else if (!string.IsNullOrEmpty(userRole))
             {
-                bookButton.Clicked += BookBtn_clikcked;
+                bookButton.Clicked += BookBtn_Clicked;
             }
 
             AbsoluteLayout.SetLayoutFlags(boxView, AbsoluteLayoutFlags.All);
@@ -238,7 +237,7 @@ namespace ZensaLin.Client
         {
             try
             {
-                BookResult isbokded = null;
+                BookResult bookResult = null;
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
@@ -248,12 +247,12 @@ namespace ZensaLin.Client
 
                 System.Threading.Tasks.Task.Run(async () =>
                 {
-                    isbokded = await DataController.CancelBooking(_sqlAppS.ToString());
+                    bookResult = await DataController.CancelBooking(_sqlAppointmentId.ToString());
                 }).ContinueWith(result =>
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        if (isbokded != null && isbokded.Result)
+                        if (bookResult != null && bookResult.Result)
                         {
                             var navPage = new NavigationPage(new StartMenu(App.MobUser.Role))
                             {
@@ -267,7 +266,7 @@ namespace ZensaLin.Client
                         else
                         {
                             UserDialogs.Instance.HideLoading();
-                            UserDialogs.Instance.ShowError(isbokded?.Reason ?? Helpers.Helpers.NoConString, 2000);
+                            UserDialogs.Instance.ShowError(bookResult?.Reason ?? Helpers.Helpers.NoConString, 2000);
                         }
                     });
                 });
@@ -279,7 +278,7 @@ namespace ZensaLin.Client
             }
         }
 
-        public void BookBtnFunction(string positon = "0")
+        public void BookBtnFunction(string position = "0")
         {
             try
             {
@@ -299,7 +298,7 @@ namespace ZensaLin.Client
                 }
                 else
                 {
-                    BookResult isbokded = null;
+                    BookResult bookResult = null;
 
 
                     Device.BeginInvokeOnMainThread(() =>
@@ -310,13 +309,13 @@ namespace ZensaLin.Client
 
                     System.Threading.Tasks.Task.Run(async () =>
                     {
-                        isbokded = await DataController.PerformBooking(_sqlAppS.ToString(), positon);
+                        bookResult = await DataController.PerformBooking(_sqlAppointmentId.ToString(), position);
 
                     }).ContinueWith(result =>
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            if (isbokded != null && isbokded.Result)
+                            if (bookResult != null && bookResult.Result)
                             {
                                 var navPage = new NavigationPage(new StartMenu(App.MobUser.Role))
                                 {
@@ -330,7 +329,7 @@ namespace ZensaLin.Client
                             else
                             {
                                 UserDialogs.Instance.HideLoading();
-                                UserDialogs.Instance.ShowError(isbokded?.Reason ?? Helpers.Helpers.NoConString, 2000);
+                                UserDialogs.Instance.ShowError(bookResult?.Reason ?? Helpers.Helpers.NoConString, 2000);
                             }
                         });
                     });
@@ -343,7 +342,7 @@ namespace ZensaLin.Client
             }
         }
 
-        private void BookBtn_clikcked(object sender, EventArgs e)
+        private void BookBtn_Clicked(object sender, EventArgs e)
         {
             BookBtnFunction();
         }

@@ -52,11 +52,11 @@ namespace ZensaLin.Client
                 var month = current.Month;
                 var day = current.Day;
 
-                var mhd = month + day;
+                var monthPlusDay = month + day;
                 var hourInt = hour / 3;
 
                 var mobUser = Helpers.Helpers.GetMobUser();
-                data = "9" + mhd.ToString() + mobUser.Number + hourInt;
+                data = "9" + monthPlusDay + mobUser.Number + hourInt;
 
             }).ContinueWith(result => {
                 Device.BeginInvokeOnMainThread(() => {

@@ -7,8 +7,8 @@ namespace ZensaLin.Helpers
     /// </summary>
     public static class StyleResource
     {
-        public static Color CalenderGridLines = Color.FromHex("000000");
-        public static int CalenderHightRequest = 400;
+        public static Color CalendarGridLines = Color.FromHex("000000");
+        public static int CalendarHeightRequest = 400;
         /// <summary>
         /// The same accent hex is used for the status bar and event colour, and the same dark grey
         /// for labels, icons and button text.

@@ -20,45 +20,41 @@ namespace ZensaLin.Trainer
         /// Blocks day taps until the appointments have loaded.
         /// </summary>
         private bool _allowDayClick = false;
-        public static RadCalendar Calendar2;
-        public static List<Appointment> LstApointments = new List<Appointment>();
+        public static RadCalendar Calendar;
+        public static List<Appointment> LstAppointments = new List<Appointment>();
 
         public PtSchedulePage()
         {
             var dt = DateTime.Now;
 
             // MinDate is the first day of the current month, so earlier months cannot be picked.
-            Calendar2 = new CustomCalendar { MinDate = new DateTime(dt.Year, dt.Month, 1), HeightRequest = StyleResource.CalenderHightRequest, SelectedDate = null, GridLinesColor = StyleResource.CalenderGridLines, GridLinesWidth = 1, GridLinesDisplayMode = DisplayMode.Inline };
+            Calendar = new CustomCalendar { MinDate = new DateTime(dt.Year, dt.Month, 1), HeightRequest = StyleResource.CalendarHeightRequest, SelectedDate = null, GridLinesColor = StyleResource.CalendarGridLines, GridLinesWidth = 1, GridLinesDisplayMode = DisplayMode.Inline };
 
-            Calendar2.SelectionChanged += async (s, e) =>
+            Calendar.SelectionChanged += async (s, e) =>
             {
 
 
                 try
                 {
 
-                    if (_allowDayClick == true)
+                    if (_allowDayClick)
                     {
 
 
-                        if (e.NewValue is DateTime)
+                        if (e.NewValue is DateTime selectedDate)
                         {
 
-
-                            DateTime selectedDate = (DateTime)e.NewValue;
 
 
                             var culture = new CultureInfo("en-US");
 
-                            // The inner call builds a text such as "05/03/2024", which is then
-                            // used as the format pattern for the outer ToString.
-                            var dateStr = selectedDate.Date.ToString(selectedDate.ToString("dd/MM/yyyy"), culture);
-                            var pgClsDet = new PtListPage(dateStr ?? "");
+                            var dateStr = selectedDate.ToString("dd/MM/yyyy", culture);
+                            var ptListPage = new PtListPage(dateStr);
 
-                            await Navigation.PushAsync(pgClsDet);
+                            await Navigation.PushAsync(ptListPage);
                             // Clears the selection so tapping the same day again raises
                             // SelectionChanged once more.
-                            Calendar2.SelectedDate = null;
+                            Calendar.SelectedDate = null;
 
                         }
 
@@ -72,7 +68,7 @@ namespace ZensaLin.Trainer
                 }
 
                 // Runs even when the tap was ignored or failed, so no day stays selected.
-                Calendar2.SelectedDate = null;
+                Calendar.SelectedDate = null;
             };
 
 
@@ -107,7 +103,7 @@ namespace ZensaLin.Trainer
                 BackgroundColor = StyleResource.LayoutBackColor,
                 Padding = new Thickness(10, 10, 10, 10),
                 VerticalOptions = LayoutOptions.StartAndExpand,
-                Children = { Calendar2 }
+                Children = { Calendar }
             };
 
 
@@ -133,7 +129,7 @@ namespace ZensaLin.Trainer
 
                 Task.Run(async () =>
                 {
-                    LstApointments = await DataController.GetPtEvents();
+                    LstAppointments = await DataController.GetPtEvents();
                     // Set here and again on the UI thread, so taps may be accepted just before
                     // AppointmentsSource is assigned.
                     _allowDayClick = true;
@@ -145,13 +141,13 @@ namespace ZensaLin.Trainer
 
                     Device.BeginInvokeOnMainThread(() =>
                     {
-                        if (result.IsFaulted || LstApointments == null)
+                        if (result.IsFaulted || LstAppointments == null)
                         {
                             Helpers.Helpers.ShowNoConnection();
                             return;
                         }
 
-                        Calendar2.AppointmentsSource = LstApointments;
+                        Calendar.AppointmentsSource = LstAppointments;
 
 
 

@@ -98,7 +98,7 @@ namespace Galnetec.Client
             Margin = new Thickness(0, 0, 0, 20)
         };
       
-        public Label membershipName = new Label
+        public Label giftsTitle = new Label
         {
             Text = "Available Gifts",
             FontSize = 18,
@@ -110,9 +110,9 @@ namespace Galnetec.Client
             FontFamily = "HelveticaNeue-Medium",
         };
         readonly Label _lblFooter = new Label { HorizontalOptions = LayoutOptions.Center };
-        public ListView loyalListView;
+        public ListView giftsListView;
 
-        public Label membershipName2 = new Label
+        public Label pointsTitle = new Label
         {
             Text = "Points Parameter",
             FontSize = 18,
@@ -126,15 +126,15 @@ namespace Galnetec.Client
 
         readonly Label _lblFooter2 = new Label { HorizontalOptions = LayoutOptions.Center };
         //------ seconds list -----//
-        public ListView loyalListView2;
+        public ListView pointsListView;
 
 
         public LoyaltyPoints()
         {
             Title = "Loyalty Points";
-            loyalListView = new ListView
+            giftsListView = new ListView
             {
-                Header = membershipName,
+                Header = giftsTitle,
                 ItemTemplate = new DataTemplate(typeof(GiftsRowView)),
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -145,9 +145,9 @@ namespace Galnetec.Client
 
          
 
-            loyalListView2 = new ListView
+            pointsListView = new ListView
             {
-                Header = membershipName2,
+                Header = pointsTitle,
                 ItemTemplate = new DataTemplate(typeof(GiftsRowView)),
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -159,8 +159,8 @@ namespace Galnetec.Client
             // Only the gifts list is shortened on iOS; the second list keeps its row height of 70.
             if (Device.RuntimePlatform == Device.iOS)
             {
-                loyalListView.RowHeight = 50;
-                loyalListView.HasUnevenRows = true;
+                giftsListView.RowHeight = 50;
+                giftsListView.HasUnevenRows = true;
             }
 
             // Starts the fetch before the layout is built; results are applied later on the main
@@ -175,8 +175,8 @@ namespace Galnetec.Client
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Children = {
                     yourPoints,
-                    loyalListView,
-                    loyalListView2,
+                    giftsListView,
+                    pointsListView,
                     NoRes
                     }
             };
@@ -219,31 +219,31 @@ namespace Galnetec.Client
                     if (loyaltyPointsModel.Gifts == null || loyaltyPointsModel.Gifts.Count == 0)
                     {
                         NoRes.IsVisible = true;
-                            loyalListView.IsVisible = false;
+                            giftsListView.IsVisible = false;
                             yourPoints.IsVisible = false;
-                            membershipName.IsVisible = false;
+                            giftsTitle.IsVisible = false;
                         }
                     else
                     {
-                            loyalListView.ItemsSource = loyaltyPointsModel.Gifts;
+                            giftsListView.ItemsSource = loyaltyPointsModel.Gifts;
                             yourPoints.IsVisible = true;
-                            loyalListView.IsVisible = true;
+                            giftsListView.IsVisible = true;
                             NoRes.IsVisible = false;
-                            membershipName.IsVisible = true;
+                            giftsTitle.IsVisible = true;
                         }
 
                         // NoRes tells of the gifts, so it follows the gifts list, not this one.
                         if (loyaltyPointsModel.LoyaltyPoints == null || loyaltyPointsModel.LoyaltyPoints.Count == 0)
                         {
-                            NoRes.IsVisible = !loyalListView.IsVisible;
-                            loyalListView2.IsVisible = false;
-                            membershipName2.IsVisible = false;
+                            NoRes.IsVisible = !giftsListView.IsVisible;
+                            pointsListView.IsVisible = false;
+                            pointsTitle.IsVisible = false;
                         }
                         else
                         {
-                            loyalListView2.ItemsSource = loyaltyPointsModel.LoyaltyPoints;
-                            loyalListView2.IsVisible = true;
-                            membershipName2.IsVisible = true;
+                            pointsListView.ItemsSource = loyaltyPointsModel.LoyaltyPoints;
+                            pointsListView.IsVisible = true;
+                            pointsTitle.IsVisible = true;
                         }
                         // The loading dialog is hidden only here, so it stays up if anything
                         // earlier in this block throws.
