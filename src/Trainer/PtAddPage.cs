@@ -35,7 +35,7 @@ namespace ZensaLin.Trainer
             HorizontalOptions = LayoutOptions.StartAndExpand,
 
         };
-        private readonly Button _sbmtBtn = new MainGalnetecButton("Schedule PT Session");
+        private readonly Button _submitBtn = new MainGalnetecButton("Schedule PT Session");
         private readonly Button _checkTrainerButton = new MainGalnetecButton("Check Available Trainers");
         private readonly Label _lblFooter = new Label { IsVisible = false, FontSize = 16, HorizontalOptions = LayoutOptions.Center };
         private readonly Label ClientTitleLabel = new Label
@@ -83,7 +83,7 @@ namespace ZensaLin.Trainer
         private List<Client2> _lstClient = new List<Client2>();
         private List<TrainerUser> _lstTrainers = new List<TrainerUser>();
 
-        private List<Client2> _filterdLstClient;
+        private List<Client2> _filteredLstClient;
 
         private readonly SearchBar _searchBar;
         private readonly ListView _listView = new ListView();
@@ -161,7 +161,7 @@ namespace ZensaLin.Trainer
 
             _trainerList.ItemSelected += TrainerListOnItemSelected;
 
-            _sbmtBtn.Clicked += BookBtn_clicked;
+            _submitBtn.Clicked += BookBtn_clicked;
 
             _checkTrainerButton.Clicked += CheckTrainerButtonOnClicked;
 
@@ -182,24 +182,19 @@ namespace ZensaLin.Trainer
             // when the booking is made.
             if (type.ToLower() == "fa")
             {
-                _sbmtBtn.Text = "Schedule FA Session";
-            }
-            if (type.ToLower() == "fa")
-            {
-                _sbmtBtn.Text = "Schedule FA Session";
+                _submitBtn.Text = "Schedule FA Session";
             }
             // Clients cannot choose a client, so the search bar and client list are hidden for
             // that role.
-            if (App.MobUser.Role == "client")
+            if (App.MobUser.Role == Helpers.Helpers.ClientRole)
             {
                 _searchBar.IsVisible = false;
                 _clientList.IsVisible = false;
                 ClientTitleLabel.IsVisible = false;
-                _clientList.IsVisible = false;
             }
 
             // Trainers are preset as the trainer and never see the trainer list.
-            if (App.MobUser.Role == "trainer")
+            if (App.MobUser.Role == Helpers.Helpers.TrainerRole)
             {
                 TrainerTitleLabel.IsVisible = false;
                 _trainerList.IsVisible = false;
@@ -214,7 +209,7 @@ namespace ZensaLin.Trainer
                 Padding = new Thickness(10, 10, 10, 25),
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                Children = { layout, buttonLayout, _searchBar, ClientTitleLabel, _clientList, _noRes, TrainerTitleLabel, _trainerList, _noResTrainer, _sbmtBtn }
+                Children = { layout, buttonLayout, _searchBar, ClientTitleLabel, _clientList, _noRes, TrainerTitleLabel, _trainerList, _noResTrainer, _submitBtn }
             };
             Content = innerLayout;
         }
@@ -226,9 +221,9 @@ namespace ZensaLin.Trainer
                 return;                //ignore tap
             }
 
-            var client1 = (TrainerUser)e.SelectedItem;
+            var trainer = (TrainerUser)e.SelectedItem;
 
-            _trainerId = client1.Id;
+            _trainerId = trainer.Id;
             _selectClient.BackgroundColor = StyleResource.GalneTecGreenColor;
         }
 
@@ -270,7 +265,7 @@ namespace ZensaLin.Trainer
                 {
                     // A trainer books for themselves, so their preset _trainerId must survive time
                     // changes; clearing it would block every booking from that role.
-                    if (App.MobUser.Role == "trainer")
+                    if (App.MobUser.Role == Helpers.Helpers.TrainerRole)
                     {
                         return;
                     }
@@ -289,7 +284,7 @@ namespace ZensaLin.Trainer
 
         protected override void OnAppearing()
         {
-            if (App.MobUser.Role == "client")
+            if (App.MobUser.Role == Helpers.Helpers.ClientRole)
             {
                 return;
             }
@@ -305,7 +300,7 @@ namespace ZensaLin.Trainer
             try
             {
                 // Clients book only for themselves; their own id replaces any client selection.
-                if (App.MobUser.Role == "client")
+                if (App.MobUser.Role == Helpers.Helpers.ClientRole)
                 {
                     _clientId = App.MobUser.UserId;
                 }
@@ -357,7 +352,7 @@ namespace ZensaLin.Trainer
                         StartDate = startTime.ToString("dd/MM/yyyy HH:mm:ss"),
                         EndDate = endTime.ToString("dd/MM/yyyy HH:mm:ss"),
                         ClientID = _clientId,
-                        Status = "scheduled".ToUpper(),
+                        Status = "SCHEDULED",
                         TrainerID = _trainerId,
                     };
 
@@ -373,10 +368,9 @@ namespace ZensaLin.Trainer
 
                     {
 
-                        var result = await DataController.AddPtSchedule(ptSchedule,_typePt);
                         // status is written on the pool thread and read in the continuation, which
                         // runs only after this task has finished.
-                        status = result;
+                        status = await DataController.AddPtSchedule(ptSchedule,_typePt);
 
                     }).ContinueWith(result2 =>
                     {
@@ -480,19 +474,19 @@ namespace ZensaLin.Trainer
                 {
                     // The match is a case-insensitive substring on the trimmed FullName, so "ann"
                     // matches "Joanne". A client with a null FullName throws here.
-                    _filterdLstClient = _lstClient.Where(c => c.FullName.ToLower().Trim().Contains(keyWord.ToLower().Trim())).ToList();
+                    _filteredLstClient = _lstClient.Where(c => c.FullName.ToLower().Trim().Contains(keyWord.ToLower().Trim())).ToList();
 
                     _clientList.IsVisible = true;
                     _noRes.IsVisible = false;
 
-                    if (_filterdLstClient.Count == 0)
+                    if (_filteredLstClient.Count == 0)
                     {
                         _clientList.IsVisible = false;
 
                         _noRes.IsVisible = true;
                     }
 
-                    _clientList.ItemsSource = _filterdLstClient;
+                    _clientList.ItemsSource = _filteredLstClient;
 
 
 
@@ -524,9 +518,9 @@ namespace ZensaLin.Trainer
                 return;                //ignore tap
             }
 
-            var client1 = (Client2)e.SelectedItem;
+            var client = (Client2)e.SelectedItem;
 
-            _clientId = client1.ClientID;
+            _clientId = client.ClientID;
             _selectClient.BackgroundColor = StyleResource.GalneTecGreenColor;
         }
         private void LoadClientList()
@@ -621,8 +615,7 @@ namespace ZensaLin.Trainer
                 string startTime = dateTime.ToString("dd/MM/yyyy HH:mm:ss");
 
                 string endTimeString = endTime.ToString("dd/MM/yyyy HH:mm:ss");
-                var listOfTrainers = await DataController.GetAvailableTrainers(startTime, endTimeString);
-                _lstTrainers = listOfTrainers;
+                _lstTrainers = await DataController.GetAvailableTrainers(startTime, endTimeString);
             }).ContinueWith(result =>
             {
                 Device.BeginInvokeOnMainThread(() =>

@@ -28,7 +28,7 @@ namespace ZensaLin.Trainer
         private readonly string _dateStr;
 
         private readonly SearchBar _searchBar;
-        private List<SqlAppointment> _filteredlstClient;
+        private List<SqlAppointment> _filteredLstEventsDay;
 
         public PtListPage(string date)
         {
@@ -108,13 +108,6 @@ namespace ZensaLin.Trainer
             Title = AppResource.AvailablePts + date;
 
 
-            var lstScrollView = new StackLayout
-            {
-                VerticalOptions = LayoutOptions.FillAndExpand,
-                Orientation = StackOrientation.Vertical,
-                Children = { _lstClassView }
-            };
-
             var stackBtn = new StackLayout
             {
                 Spacing = 0,
@@ -166,14 +159,14 @@ namespace ZensaLin.Trainer
                     }
                     else
                     {
-                        _filteredlstClient = new List<SqlAppointment>();
+                        _filteredLstEventsDay = new List<SqlAppointment>();
                         foreach (var client in _lstEventsDay)
                         {
                             // Matching runs over _lstEventsDay, so a search typed before the load
                             // finishes filters the initial empty list.
                             if (client.FullName.ToLower().Trim().Contains(keyWord.ToLower().Trim()))
                             {
-                                _filteredlstClient.Add(client);
+                                _filteredLstEventsDay.Add(client);
                             }
                         }
 
@@ -182,9 +175,9 @@ namespace ZensaLin.Trainer
                         // nothing, so exactly one of them is visible.
                         _lstClassView.IsVisible = true;
                         _noRes.IsVisible = false;
-                        if (_filteredlstClient.Count == 0)
+                        if (_filteredLstEventsDay.Count == 0)
                         { _lstClassView.IsVisible = false; _noRes.IsVisible = true; }
-                        _lstClassView.ItemsSource = _filteredlstClient;
+                        _lstClassView.ItemsSource = _filteredLstEventsDay;
 
                     }
 
@@ -210,9 +203,7 @@ namespace ZensaLin.Trainer
 
                
 
-                var pgDetails = new PtAddPage(_dateStr, "PT");
-
-                await Navigation.PushAsync(pgDetails);
+                await Navigation.PushAsync(new PtAddPage(_dateStr, "PT"));
             }
             catch (Exception ex)
             {
@@ -231,9 +222,7 @@ namespace ZensaLin.Trainer
 
 
 
-                var pgDetails = new PtAddPage(_dateStr, "FA");
-
-                await Navigation.PushAsync(pgDetails);
+                await Navigation.PushAsync(new PtAddPage(_dateStr, "FA"));
             }
             catch (Exception ex)
             {
@@ -264,11 +253,9 @@ namespace ZensaLin.Trainer
 
                 Task.Run(async () =>
                 {
-                    var lstEvents = await DataController.GetListPtPerDay(date);
-
                     // Replaces the list reference instead of adding to it, so later filters read
                     // the fresh data.
-                    _lstEventsDay = lstEvents;
+                    _lstEventsDay = await DataController.GetListPtPerDay(date);
                 }).ContinueWith((result) =>
                 {
 

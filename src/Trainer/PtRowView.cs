@@ -36,19 +36,19 @@ namespace ZensaLin.Trainer
             lblSubject.SetBinding(Label.TextProperty, "Subject");
 
 
-            var lblName2 = new Label
+            var lblFullName = new Label
             {
                 FontAttributes = FontAttributes.Bold,
                 FontSize = 12,
                 TextColor = Color.FromHex("#666")
             };
 
-            lblName2.SetBinding(Label.TextProperty, "FullName");
+            lblFullName.SetBinding(Label.TextProperty, "FullName");
 
             var stFullName = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
-                Children = { lblName2 }
+                Children = { lblFullName }
             };
 
 
@@ -113,16 +113,16 @@ namespace ZensaLin.Trainer
 
             btnCancelSession.SetBinding(Button.CommandParameterProperty, new Binding("SqlAppointmentId", stringFormat: "Cancel,{0}"));
 
-            btnCancelSession.Clicked += btnAddPt_clikcked;
-            btnNoshow.Clicked += btnAddPt_clikcked;
-            btnConducted.Clicked += btnAddPt_clikcked;
+            btnCancelSession.Clicked += BtnStatus_Clicked;
+            btnNoshow.Clicked += BtnStatus_Clicked;
+            btnConducted.Clicked += BtnStatus_Clicked;
 
 
 
 
             // Trainers mark sessions conducted or no-show; everyone else can only cancel, and only
             // when the row's CancelBtn is true.
-            if (string.Equals(_role, "trainer", StringComparison.CurrentCultureIgnoreCase))
+            if (string.Equals(_role, Helpers.Helpers.TrainerRole, StringComparison.CurrentCultureIgnoreCase))
             {
                 btnCancelSession.IsVisible = false;
 
@@ -151,7 +151,7 @@ namespace ZensaLin.Trainer
          
 
             // For trainers the whole button row follows the session's ControlEnabled flag.
-            if (string.Equals(_role, "trainer", StringComparison.CurrentCultureIgnoreCase))
+            if (string.Equals(_role, Helpers.Helpers.TrainerRole, StringComparison.CurrentCultureIgnoreCase))
             {
                 stackBtnStatus.SetBinding(VisualElement.IsVisibleProperty, "ControlEnabled");
             }
@@ -180,7 +180,7 @@ namespace ZensaLin.Trainer
         /// Shared handler for all three status buttons; the button's CommandParameter picks the
         /// action and the session.
         /// </summary>
-        private void btnAddPt_clikcked(object sender, EventArgs e)
+        private void BtnStatus_Clicked(object sender, EventArgs e)
         {
 
             try
@@ -213,7 +213,7 @@ namespace ZensaLin.Trainer
 
                         // "nopt" means the client has no PT sessions left; unlike the other
                         // outcomes it keeps this page open.
-                        if (res?.ToLower().Trim() == "nopt".ToLower().Trim())
+                        if (res?.ToLower().Trim() == "nopt")
                         {
                             UserDialogs.Instance.Alert("No remaining pt sessions for this client. please contact your administrator");
                         }

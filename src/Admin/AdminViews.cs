@@ -32,7 +32,7 @@ namespace ZensaLin.Admin
 
             };
             nameLabel.SetBinding(Label.TextProperty, "FullName");
-            var nameLabelstkLayout = new Label
+            var ageLabel = new Label
             {
                 FontSize = 12,
                 TextColor = Color.Black,
@@ -41,16 +41,16 @@ namespace ZensaLin.Admin
             };
             // The format wraps the bound value, so a null Age still shows as "Age: " rather than
             // hiding the label.
-            nameLabelstkLayout.SetBinding(Label.TextProperty, new Binding("Age", stringFormat: "Age: {0}"));
+            ageLabel.SetBinding(Label.TextProperty, new Binding("Age", stringFormat: "Age: {0}"));
 
-            var stkLayout1 = new StackLayout
+            var nameLayout = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                Children = { nameLabel, nameLabelstkLayout }
+                Children = { nameLabel, ageLabel }
             };
 
-            var nameLabelstk2Layout0 = new Label
+            var emailLabel = new Label
             {
                 IsVisible = true,
                 TextColor = Color.Black,
@@ -58,90 +58,90 @@ namespace ZensaLin.Admin
                 
 
             };
-            nameLabelstk2Layout0.SetBinding(Label.TextProperty, "Email");
-            var nameLabelstk2Layoutx = new Label
+            emailLabel.SetBinding(Label.TextProperty, "Email");
+            var mobileNumberLabel = new Label
             {
                 TextColor = Color.Black,
                 FontSize = 12,
                 HorizontalOptions = LayoutOptions.EndAndExpand
 
             };
-            nameLabelstk2Layoutx.SetBinding(Label.TextProperty, "MobileNumber");
-            var stk2Layout1 = new StackLayout
+            mobileNumberLabel.SetBinding(Label.TextProperty, "MobileNumber");
+            var contactLayout = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                Children = { nameLabelstk2Layout0, nameLabelstk2Layoutx }
+                Children = { emailLabel, mobileNumberLabel }
             };
 
-            var nameLabelstk3Layout = new Label
+            var startDateLabel = new Label
             {
                 IsVisible = true,
                 TextColor = Color.Black,
                 FontSize = 12,
 
             };
-            nameLabelstk3Layout.SetBinding(Label.TextProperty, new Binding("StartDate", stringFormat: "Start: {0}"));
-            var nameLabelstk3Layout2 = new Label
+            startDateLabel.SetBinding(Label.TextProperty, new Binding("StartDate", stringFormat: "Start: {0}"));
+            var endDateLabel = new Label
             {
                 IsVisible = true,
                 TextColor = Color.Black,
                 FontSize = 12,
 
             };
-            nameLabelstk3Layout2.SetBinding(Label.TextProperty, new Binding("EndDate", stringFormat: "End: {0}"));
+            endDateLabel.SetBinding(Label.TextProperty, new Binding("EndDate", stringFormat: "End: {0}"));
 
-            var stk3Layout0 = new StackLayout
+            var datesLayout = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                Children = { nameLabelstk3Layout, nameLabelstk3Layout2 }
+                Children = { startDateLabel, endDateLabel }
             };
-            var nameLabelstk4Layout = new Label
+            var salesExecutiveLabel = new Label
             {
                 IsVisible = true,
                 TextColor = Color.Black,
                 FontSize = 12,
 
             };
-            nameLabelstk4Layout.SetBinding(Label.TextProperty, new Binding("SalesExecutiveName", stringFormat: "by {0}"));
-            var nameLabelstk4Layoutx = new Label
+            salesExecutiveLabel.SetBinding(Label.TextProperty, new Binding("SalesExecutiveName", stringFormat: "by {0}"));
+            var joinDateLabel = new Label
             {
                 IsVisible = true,
                 TextColor = Color.Black,
                 FontSize = 12,
 
             };
-            nameLabelstk4Layoutx.SetBinding(Label.TextProperty, new Binding("JoinDate", stringFormat: "Joined On {0}"));
-            var nameLabelstk6Layout2 = new Label
+            joinDateLabel.SetBinding(Label.TextProperty, new Binding("JoinDate", stringFormat: "Joined On {0}"));
+            var membershipLabel = new Label
             {
                 IsVisible = true,
                 TextColor = Color.Black,
                 FontSize = 12,
 
             };
-            nameLabelstk6Layout2.SetBinding(Label.TextProperty, new Binding("MembershipName", stringFormat: "Membership: {0}"));
+            membershipLabel.SetBinding(Label.TextProperty, new Binding("MembershipName", stringFormat: "Membership: {0}"));
             // Join date is placed before the salesperson label, so the row reads as "Joined On X
             // by Y".
-            var stk4Layout0 = new StackLayout
+            var joinLayout = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                Children = { nameLabelstk4Layoutx, nameLabelstk4Layout }
+                Children = { joinDateLabel, salesExecutiveLabel }
             };
 
             // Membership sits on its own line as the last child rather than inside a horizontal
             // pair.
-            var stkLayout00 = new StackLayout
+            var rowLayout = new StackLayout
             {
                 Spacing = 0,
                 BackgroundColor = Color.White,
                 Padding = new Thickness(10, 5, 10, 5),
                 Orientation = StackOrientation.Vertical,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                Children = { stkLayout1, stk2Layout1, stk3Layout0, stk4Layout0, nameLabelstk6Layout2 }
+                Children = { nameLayout, contactLayout, datesLayout, joinLayout, membershipLabel }
             };
-            View = stkLayout00;
+            View = rowLayout;
         }
     }
 
@@ -156,7 +156,7 @@ namespace ZensaLin.Admin
         /// </summary>
         private static Label lblFooter;
         private List<Client2> _lstClient = new List<Client2>();
-        private List<Client2> _filteredlstClient;
+        private List<Client2> _filteredLstClient;
         private readonly SearchBar _searchBar;
         public ListView clientList;
         static ClientsList()
@@ -232,22 +232,22 @@ namespace ZensaLin.Admin
             {
                 // Only terms longer than three trimmed characters filter; for example "ann" shows
                 // the full list and "anna" filters, and clearing the box restores everything.
-                if (!string.IsNullOrEmpty(keyWord) && keyWord.Trim().Length != 0 && keyWord.Trim().Length > 3)
+                if (!string.IsNullOrEmpty(keyWord) && keyWord.Trim().Length > 3)
                 {
-                    _filteredlstClient = new List<Client2>();
-                    foreach (var name in _lstClient)
+                    _filteredLstClient = new List<Client2>();
+                    foreach (var client in _lstClient)
                     {
                         // Matching is a case-insensitive substring test on FullName only; a client
                         // with a null FullName would throw here.
-                        if (name.FullName.ToLower().Trim().Contains(keyWord.ToLower().Trim()))
+                        if (client.FullName.ToLower().Trim().Contains(keyWord.ToLower().Trim()))
                         {
-                            _filteredlstClient.Add(name);
+                            _filteredLstClient.Add(client);
                         }
 
                     }
                     // A new list is built and assigned per keystroke, so the full list in
                     // _lstClient is never altered by filtering.
-                    clientList.ItemsSource = _filteredlstClient;
+                    clientList.ItemsSource = _filteredLstClient;
                 }
                 else
                 {
@@ -304,62 +304,62 @@ namespace ZensaLin.Admin
         public static int gridrowindex = 1;
         public PtRowViewAdmin()
         {
-            Color c = _rowColor;
+            Color color = _rowColor;
             // Odd counts get the even-row colour and even counts the uneven-row colour, starting
             // from 1.
             if (gridrowindex % 2 == 0)
             {
-                c = _rowColor2;
+                color = _rowColor2;
             }
             gridrowindex++;
 
-            var nameLabel = new Label
+            var subjectLabel = new Label
             {
                 FontFamily = "HelveticaNeue-Medium",
                 FontSize = 18,
                 TextColor = Color.Black,
 
             };
-            nameLabel.SetBinding(Label.TextProperty, "Subject");
-            var nameLabelstk2 = new Label
+            subjectLabel.SetBinding(Label.TextProperty, "Subject");
+            var fullNameLabel = new Label
             {
 
                 TextColor = Color.FromHex("#666"),
                 FontAttributes = FontAttributes.Bold,
                 FontSize = 12
             };
-            nameLabelstk2.SetBinding(Label.TextProperty, "FullName");
-            var stk2Layout1 = new StackLayout
+            fullNameLabel.SetBinding(Label.TextProperty, "FullName");
+            var fullNameLayout = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
-                Children = { nameLabelstk2 }
+                Children = { fullNameLabel }
             };
 
-            var nameLabelstk3 = new Label
+            var dateLabel = new Label
             {
 
                 TextColor = Color.FromHex("#666"),
                 FontSize = 12
             };
-            nameLabelstk3.SetBinding(Label.TextProperty, "Date");
+            dateLabel.SetBinding(Label.TextProperty, "Date");
 
-            var stkLayout1 = new StackLayout
+            var textLayout = new StackLayout
             {
                 Padding = new Thickness(10, 0, 0, 0),
                 Spacing = 0,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                Children = { nameLabel, stk2Layout1, nameLabelstk3 }
+                Children = { subjectLabel, fullNameLayout, dateLabel }
             };
-            var stkLayout00 = new StackLayout
+            var rowLayout = new StackLayout
             {
-                BackgroundColor = c,
+                BackgroundColor = color,
                 Spacing = 0,
                 Padding = new Thickness(10, 5, 10, 5),
                 Orientation = StackOrientation.Vertical,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                Children = { stkLayout1 }
+                Children = { textLayout }
             };
-            View = stkLayout00;
+            View = rowLayout;
         }
 
     }
@@ -385,13 +385,13 @@ namespace ZensaLin.Admin
             nameLabel.SetBinding(Label.TextProperty, "FullName");
            
 
-            var stkLayout1 = new StackLayout
+            var rowLayout = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Children = { nameLabel }
             };
-            View = stkLayout1;
+            View = rowLayout;
         }
     }
 }
