@@ -55,8 +55,7 @@ namespace ZensaLin
             {
                 // Rating, message id and trainer id all go as strings; the reply code is read back
                 // as a string too.
-                string c = await DataController.SubmitRating(_messageInfoMain.Id.ToString(), ratingValue.ToString(),_messageInfoMain.IdPt.ToString());
-                res = c;
+                res = await DataController.SubmitRating(_messageInfoMain.Id.ToString(), ratingValue.ToString(),_messageInfoMain.IdPt.ToString());
             }).ContinueWith((result) =>
             {
                 // The continuation runs on a pool thread, so dialogs and navigation are sent back

@@ -9,7 +9,7 @@ namespace ZensaLin.Helpers
     public class ButtonWithoutShadow : Button
     {
         private readonly Color _iconBackgroundColor = StyleResource.IconBackgroundColor;
-        private readonly int _raduisBorder = 40;
+        private readonly int _radiusBorder = 40;
         private readonly int _heightRequest = 80;
 
         public ButtonWithoutShadow(string imageUrl)
@@ -17,16 +17,16 @@ namespace ZensaLin.Helpers
 
             // iOS gets a smaller circle, 70 wide with radius 35, keeping the half-size ratio of 80
             // and 40.
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 _heightRequest = 70;
-                _raduisBorder = 35;
+                _radiusBorder = 35;
             }
             // Treats the string as a file image path.
-            Image = (FileImageSource)imageUrl;
+            Image = imageUrl;
             BackgroundColor = _iconBackgroundColor;
             BorderWidth = 0;
-            BorderRadius = _raduisBorder;
+            BorderRadius = _radiusBorder;
             HorizontalOptions = LayoutOptions.Center;
             VerticalOptions = LayoutOptions.End;
             HeightRequest = _heightRequest;

@@ -17,7 +17,7 @@ namespace ZensaLin.Helpers
             TextColor = StyleResource.GalneTecBlackColor;
             FontSize = 12;
             // iOS uses a one-point smaller font than the default 12.
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 FontSize = 11;
             }

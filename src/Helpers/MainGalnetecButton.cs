@@ -7,7 +7,7 @@ namespace ZensaLin.Helpers
     /// </summary>
     public class MainGalnetecButton : Button
     {
-        private readonly int _raduisBorder = 10;
+        private readonly int _radiusBorder = 10;
 
         public MainGalnetecButton(string text, bool withMargin = true)
         {
@@ -15,7 +15,7 @@ namespace ZensaLin.Helpers
             TextColor = StyleResource.GalneTecGreenColor;
             HorizontalOptions = LayoutOptions.Center;
             Text = text.ToUpper();
-            CornerRadius = _raduisBorder;
+            CornerRadius = _radiusBorder;
             Padding = new Thickness(25, 10, 25, 10);
             if (withMargin)
             {
